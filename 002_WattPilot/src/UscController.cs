@@ -29,6 +29,7 @@ public class UscController
     public enum DIRECTIONS : byte
     {
         CCW = 0,
+        FORWARD = 0,
         CW,
 
         NEGATIVE = 0,

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
-using WattPilot.ResourcesGlobal;
+using ResourcesGlobal;
 
 namespace WattPilot
 {
@@ -195,7 +195,7 @@ namespace WattPilot
                 {
                     Thread.Sleep(39);
                     // get status
-                    if ((byte)this.formParent.controller.settings_Hw.RunState == (byte)Motor.State.Ready)
+                    if ((byte)this.formParent.controller.settings_Hw.RunState == (byte)UscController.RUN_STATES.STOP)
                     {
                         switch (this.formParent.u8GoHomeStatus)
                         {
@@ -620,7 +620,7 @@ namespace WattPilot
                 {
                     Thread.Sleep(39);
                     // get status
-                    if ((byte)this.formParent.controller.settings_Hw.RunState == (byte)Motor.State.Ready)
+                    if ((byte)this.formParent.controller.settings_Hw.RunState == (byte)UscController.RUN_STATES.STOP)
                     {
                         this.Invoke(new EventHandler(delegate
                         {

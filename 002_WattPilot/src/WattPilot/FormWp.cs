@@ -1956,7 +1956,7 @@ namespace WattPilot
         {
             bDoNotUpdateDisplay = true;
             controller.Stop();
-            UscCommon.FormCalibration formCalib = new UscCommon.FormCalibration(this, controller.SerialNumber + " calibration", isVersionForDebug);
+            FormCalibration formCalib = new FormCalibration(this, controller.SerialNumber + " calibration", isVersionForDebug);
             // sBack copies the scalar settings for Cancel; the two lists stay shared with
             // settings_Sw.
             sBack = settings_Sw;
@@ -2006,7 +2006,7 @@ namespace WattPilot
 
         private void motorSettingsToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            UscCommon.FormSettingsMisc f = new UscCommon.FormSettingsMisc(this, controller.SerialNumber + " preferences");
+            FormSettingsMisc f = new FormSettingsMisc(this, controller.SerialNumber + " preferences");
             bDoNotUpdateDisplay = true;
             if (f.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
             {

@@ -1,0 +1,5 @@
+// A control window that the device selector keeps in its list of open windows.
+public interface IUscForm
+{
+    WattPilot.WPController Controller { get; }
+}
