@@ -8,6 +8,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
 namespace System.Management
@@ -99,6 +100,11 @@ namespace System.Management
             return new ManagementObjectCollection(objects);
         }
 
+        // access() follows the symlink; mono's File.Exists also reports a dangling one.
+        const int F_OK = 0;
+        [DllImport("libc")]
+        static extern int access(string path, int mode);
+
         // One Win32_SerialPort per COM<n>.usbid in the working directory whose COM<n> link resolves.
         static List<ManagementObject> SerialPorts()
         {
@@ -109,7 +115,7 @@ namespace System.Management
                 if (!m.Success)
                     continue;
                 string port = m.Groups[1].Value;
-                if (!File.Exists(port))
+                if (access(port, F_OK) != 0)
                     continue;
 
                 string pnpId;
