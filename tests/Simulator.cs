@@ -99,12 +99,12 @@ public sealed class Simulator : IDisposable
             try { Directory.Delete(DeviceDir, true); } catch { }
     }
 
+    /// <summary>The repository folder, recorded by Tests.csproj at build time.</summary>
     private static string FindRepoRoot()
     {
-        string dir = AppDomain.CurrentDomain.BaseDirectory;
-        while (dir != null && !File.Exists(Path.Combine(dir, "stubs", "usc_sim.py")))
-            dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-        if (dir == null) throw new DirectoryNotFoundException("repository root with stubs/usc_sim.py");
-        return dir;
+        foreach (var m in typeof(Simulator).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false))
+            if (((System.Reflection.AssemblyMetadataAttribute)m).Key == "RepoRoot")
+                return Path.GetFullPath(((System.Reflection.AssemblyMetadataAttribute)m).Value);
+        throw new DirectoryNotFoundException("repository root");
     }
 }
