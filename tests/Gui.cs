@@ -44,6 +44,7 @@ public static class Gui
         Seen.Clear();
         try
         {
+            thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             Assert.True(thread.Join(180000), "the forms did not finish");
@@ -99,7 +100,8 @@ public static class Gui
                 Action<Form> act = dialogs[d].Value;
                 dialogs.RemoveAt(d);
                 handled.Add(f);
-                act(f);
+                // Posted, so that message boxes the action opens are answered by later ticks.
+                f.BeginInvoke(act, f);
                 return;
             }
         }

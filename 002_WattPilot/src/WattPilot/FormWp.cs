@@ -437,7 +437,7 @@ namespace WattPilot
                 }
 
                 try{
-                btnP1.Text = printDouble(Math.Round(getPowerFromRatio(settings_Sw.ListPresetButtonValues[1])));
+                btnP1.Text = printDouble(getPowerFromRatio(settings_Sw.ListPresetButtonValues[1]));
                 }
                 catch
                 {

@@ -1,0 +1,248 @@
+// W2: the control window (FormWp) as the selector opens it, against the simulated controller.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using WattPilot;
+using Xunit;
+
+[Collection("Gui")]
+public class ControlWindowTests
+{
+    /// <summary>Opens the selector, which connects the only controller and opens its FormWp.</summary>
+    static FormWp Open()
+    {
+        SelectorTests.NewSelector();
+        FormWp wp = null;
+        Assert.True(Gui.WaitUntil(() => (wp = Application.OpenForms.OfType<FormWp>().FirstOrDefault()) != null), "no control window");
+        return wp;
+    }
+
+    static T F<T>(FormWp wp, string name) { return Gui.Field<T>(wp, name); }
+
+    /// <summary>Raises a protected On* event method of a control, as the user's input would.</summary>
+    static void Raise(Control c, string method, EventArgs e)
+    {
+        c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+    }
+
+    static void Enter(TextBox box, string text)
+    {
+        box.Text = text;
+        Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Return));
+    }
+
+    /// <summary>The step position for a percentage: cos^2 law, offset in degrees, 43.33.. steps per degree
+    /// times the controller's resolution.</summary>
+    static int Steps(Simulator sim, double percent, double offset = 0)
+    {
+        double angle = Math.Acos(Math.Sqrt(percent / 100)) * 180.0 / (2.0 * Math.PI);
+        return (int)Math.Round((angle - offset) * 43.333333333333336 * sim.GetInt("resolution"), 0);
+    }
+
+    /// <summary>A settings file for serial as the program writes it: offset in degrees, power 0..200 mW.</summary>
+    static void SaveSettings(string serial, double offset, bool absoluteUnits)
+    {
+        var s = new FormWp.Settings_Sw
+        {
+            AppVersion = FileVersionInfo.GetVersionInfo(typeof(FormWp).Assembly.Location).FileVersion,
+            StepsPerUnit = 43.333333333333336, OffsetHighestAttenuation = offset, MaxPower = 200, MinPower = 0,
+            MeasurementUnitsText = "mW", UseAbsoluteMeasUnits = absoluteUnits, TrackTickCount = 50,
+            ListCalibrationButtonNames = new List<int>(new int[8]), AutoMoveOnEnter = true, AutoMoveOnTrackBarChange = true,
+            UseAbsoluteMeasUnitsForPresets = false, ListPresetButtonValues = new List<double> { 0, 0.25, 0.5, 0.75, 1 }
+        };
+        Directory.CreateDirectory(Gui.SettingsDir);
+        using (var w = new StreamWriter(Path.Combine(Gui.SettingsDir, serial + ".xml")))
+            new XmlSerializer(typeof(FormWp.Settings_Sw)).Serialize(w, s);
+    }
+
+    static bool Arrived(Simulator sim, int position)
+    {
+        return sim.WaitFor(s => s.GetInt("position") == position && s.GetInt("run_state") == 0, 10000);
+    }
+
+    [Fact]
+    public void First_start_percent_box_go_stop_and_close()
+    {
+        using (var sim = new Simulator("5ATT0201", "COM7"))
+        {
+            File.Delete(Path.Combine(Gui.SettingsDir, "5ATT0201.xml"));
+            Gui.Run(sim.DeviceDir, () =>
+            {
+                Gui.Answer("Initial startup", "No");
+                FormWp wp = Open();
+                Assert.Contains(Gui.Seen, m => m.StartsWith("Initial startup|"));
+                Assert.True(File.Exists(Path.Combine(Gui.SettingsDir, "5ATT0201.xml")));
+
+                Enter(F<TextBox>(wp, "textBox_SetRatio"), "50");
+                F<Button>(wp, "btn_Go").PerformClick();
+                Assert.True(Arrived(sim, Steps(sim, 50)), sim.Get("position"));
+                Assert.True(Gui.WaitUntil(() => F<Label>(wp, "label_Big_Percent").Text == "50.0"), F<Label>(wp, "label_Big_Percent").Text);
+
+                Enter(F<TextBox>(wp, "textBox_SetRatio"), "100");
+                Assert.True(sim.WaitFor(s => s.Get("moving") == "move", 3000));
+                F<Button>(wp, "btn_Stop").PerformClick();
+                Assert.True(sim.WaitFor(s => s.GetInt("run_state") == 0, 3000));
+                Assert.NotEqual(0, sim.GetInt("position"));
+
+                Enter(F<TextBox>(wp, "textBox_SetRatio"), "0");
+                Assert.True(sim.WaitFor(s => s.Get("moving") == "move", 3000));
+                var selector = Application.OpenForms.OfType<FormDeviceSelector.FormDeviceSelector>().Single();
+                wp.Close();
+                Assert.True(sim.WaitFor(s => s.GetInt("run_state") == 0, 3000));
+                Assert.NotEqual(Steps(sim, 0), sim.GetInt("position"));   // stopped short of the target
+                Assert.False(wp.Controller.IsConnected);
+                Assert.Empty(Gui.Field<System.Collections.IList>(selector, "List_FormsList"));
+            });
+        }
+    }
+
+    [Fact]
+    public void Existing_settings_file_power_box_in_absolute_units()
+    {
+        using (var sim = new Simulator("5ATT0202", "COM7"))
+        {
+            SaveSettings("5ATT0202", 2, true);
+            Gui.Run(sim.DeviceDir, () =>
+            {
+                FormWp wp = Open();
+                Assert.DoesNotContain(Gui.Seen, m => m.StartsWith("Initial startup|"));
+                Enter(F<TextBox>(wp, "textBox_SetPower"), "100");
+                Assert.True(Arrived(sim, Steps(sim, 50, 2)), sim.Get("position"));   // 100 of 0..200 mW
+                Assert.True(Gui.WaitUntil(() => F<Label>(wp, "label_Big_mW").Text == "99.97"), F<Label>(wp, "label_Big_mW").Text);
+                Assert.Equal("50.0", F<Label>(wp, "label_Big_Percent").Text);
+            });
+        }
+    }
+
+    [Fact]
+    public void Preset_left_click_goes_right_click_edits()
+    {
+        using (var sim = new Simulator("5ATT0203", "COM7"))
+        {
+            SaveSettings("5ATT0203", 0, false);
+            Gui.Run(sim.DeviceDir, () =>
+            {
+                FormWp wp = Open();
+                Button p1 = F<Button>(wp, "btnP1");
+                Raise(p1, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                Assert.True(Arrived(sim, Steps(sim, 25)), sim.Get("position"));
+
+                Gui.OnDialog<FormEditPreset>(d =>
+                {
+                    Gui.Field<TextBox[]>(d, "textBoxes")[1].Text = "40";
+                    Gui.Field<Button>(d, "btnOk").PerformClick();
+                });
+                Raise(p1, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+                Assert.Equal("40", p1.Text);
+                Assert.Contains("<double>0.4</double>", File.ReadAllText(Path.Combine(Gui.SettingsDir, "5ATT0203.xml")));
+            });
+        }
+    }
+
+    [Fact]
+    public void Trackbar_and_arrow_keys_set_and_go()
+    {
+        using (var sim = new Simulator("5ATT0204", "COM7"))
+        {
+            SaveSettings("5ATT0204", 0, false);
+            Gui.Run(sim.DeviceDir, () =>
+            {
+                FormWp wp = Open();
+                var bars = F<D_TRACKBARS.D_ExtendedTrackbars>(wp, "ExtendedTrackbars_ZoomControl");
+                TrackBar lower = Gui.Field<TrackBar>(bars, "trackBar_Lower");
+                lower.Value = 200;                                  // 0.25 % per tick
+                Raise(lower, "OnScroll", EventArgs.Empty);
+                Raise(lower, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                Assert.True(Arrived(sim, Steps(sim, 50)), sim.Get("position"));
+                Assert.Equal("50.00", F<TextBox>(wp, "textBox_SetRatio").Text);
+
+                Raise(wp, "OnKeyDown", new KeyEventArgs(Keys.Left));
+                Raise(wp, "OnKeyDown", new KeyEventArgs(Keys.Left));
+                Raise(lower, "OnKeyUp", new KeyEventArgs(Keys.Left));
+                Assert.True(Arrived(sim, Steps(sim, 49.5)), sim.Get("position"));
+                Assert.Equal("49.50", F<TextBox>(wp, "textBox_SetRatio").Text);
+            });
+        }
+    }
+
+    [Fact]
+    public void Home_runs_and_a_second_click_cancels()
+    {
+        using (var sim = new Simulator("5ATT0205", "COM7"))
+        {
+            SaveSettings("5ATT0205", 0, false);
+            Gui.Run(sim.DeviceDir, () =>
+            {
+                FormWp wp = Open();
+                Button home = F<Button>(wp, "btnHomeMotex");
+                home.PerformClick();
+                Assert.Equal("Cancel", home.Text);
+                Assert.True(Gui.WaitUntil(() => home.Text == "Home"), home.Text);
+                Assert.True(sim.GetBool("homed"));
+                Assert.Equal(Steps(sim, 0), sim.GetInt("position"));   // HomePosition MinPower: 45 deg
+
+                home.PerformClick();
+                Assert.True(Gui.WaitUntil(() => sim.Get("moving") == "home"));
+                home.PerformClick();
+                Assert.Equal("Home", home.Text);
+                Gui.Pump(500);                                       // no offset move follows
+                Assert.Equal(0, sim.GetInt("run_state"));
+                Assert.False(sim.GetBool("homed"));
+                Assert.True(sim.GetInt("position") > 0);
+            });
+        }
+    }
+
+    [Fact]
+    public void Jog_buttons_move_while_pressed()
+    {
+        using (var sim = new Simulator("5ATT0206", "COM7"))
+        {
+            SaveSettings("5ATT0206", 0, false);
+            Gui.Run(sim.DeviceDir, () =>
+            {
+                FormWp wp = Open();
+                var left = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
+                Button back = F<Button>(wp, "btnBackwards"), fwd = F<Button>(wp, "btnForward");
+                Assert.True(back.Visible && fwd.Visible);
+                Raise(back, "OnMouseDown", left);                    // << towards 0 %: 45 deg
+                Assert.True(sim.WaitFor(s => s.Get("moving") == "jog" && s.GetInt("target") == Steps(sim, 0), 3000), sim.Get("target"));
+                Gui.Pump(600);
+                Raise(back, "OnMouseUp", left);
+                Assert.True(sim.WaitFor(s => s.GetInt("run_state") == 0, 3000));
+                int reached = sim.GetInt("position");
+                Assert.InRange(reached, 1, Steps(sim, 0) - 1);
+
+                Raise(fwd, "OnMouseDown", left);                     // >> towards 100 %: 0 deg
+                Assert.True(sim.WaitFor(s => s.Get("moving") == "jog" && s.GetInt("target") == 0, 3000), sim.Get("target"));
+                Gui.Pump(200);
+                Raise(fwd, "OnMouseUp", left);
+                Assert.True(sim.WaitFor(s => s.GetInt("run_state") == 0, 3000));
+                Assert.InRange(sim.GetInt("position"), 1, reached - 1);
+            });
+        }
+    }
+
+    [Fact]
+    public void File_menu_shows_the_hidden_device_selector()
+    {
+        using (var sim = new Simulator("5ATT0207", "COM7"))
+        {
+            SaveSettings("5ATT0207", 0, false);
+            Gui.Run(sim.DeviceDir, () =>
+            {
+                FormWp wp = Open();
+                Form selector = Application.OpenForms.OfType<FormDeviceSelector.FormDeviceSelector>().Single();
+                selector.Close();                                    // hides while a control window is open
+                Assert.False(selector.Visible);
+                F<ToolStripMenuItem>(wp, "showDeviceSelectorToolStripMenuItem").PerformClick();
+                Assert.True(Gui.WaitUntil(() => selector.Visible));
+            });
+        }
+    }
+}
