@@ -53,7 +53,7 @@ public class ControlWindowTests
             StepsPerUnit = 43.333333333333336, OffsetHighestAttenuation = offset, MaxPower = 200, MinPower = 0,
             MeasurementUnitsText = "mW", UseAbsoluteMeasUnits = absoluteUnits, TrackTickCount = 50,
             ListCalibrationButtonNames = new List<int>(new int[8]), AutoMoveOnEnter = true, AutoMoveOnTrackBarChange = true,
-            UseAbsoluteMeasUnitsForPresets = false, ListPresetButtonValues = new List<double> { 0, 0.25, 0.5, 0.75, 1 }
+            UseAbsoluteMeasUnitsForPresets = absoluteUnits, ListPresetButtonValues = new List<double> { 0, 0.2525, 0.5, 0.75, 1 }
         };
         Directory.CreateDirectory(Gui.SettingsDir);
         using (var w = new StreamWriter(Path.Combine(Gui.SettingsDir, serial + ".xml")))
@@ -111,6 +111,7 @@ public class ControlWindowTests
             {
                 FormWp wp = Open();
                 Assert.DoesNotContain(Gui.Seen, m => m.StartsWith("Initial startup|"));
+                Assert.Equal("50.50", F<Button>(wp, "btnP1").Text);                  // preset 0.2525 of 200 mW
                 Enter(F<TextBox>(wp, "textBox_SetPower"), "100");
                 Assert.True(Arrived(sim, Steps(sim, 50, 2)), sim.Get("position"));   // 100 of 0..200 mW
                 Assert.True(Gui.WaitUntil(() => F<Label>(wp, "label_Big_mW").Text == "99.97"), F<Label>(wp, "label_Big_mW").Text);
@@ -130,7 +131,7 @@ public class ControlWindowTests
                 FormWp wp = Open();
                 Button p1 = F<Button>(wp, "btnP1");
                 Raise(p1, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-                Assert.True(Arrived(sim, Steps(sim, 25)), sim.Get("position"));
+                Assert.True(Arrived(sim, Steps(sim, 25.25)), sim.Get("position"));
 
                 Gui.OnDialog<FormEditPreset>(d =>
                 {
