@@ -30,7 +30,7 @@ namespace WattPilot
         public FormSettings_v26(UscController controllerToConfigure, FormWp.Settings_Sw initialSettings, bool versionDebug, bool showWindow)
         {
             InitializeComponent();
-            if (!bShowWindow)
+            if (!showWindow)
             {
                 this.ShowInTaskbar = false;
             }
