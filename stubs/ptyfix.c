@@ -3,13 +3,19 @@
  * TIOCMGET/TIOCMSET/TIOCMBIS/TIOCMBIC, which a pty refuses (ENOTTY/EINVAL). When the real
  * ioctl fails that way for one of these requests, it is answered here from one kept
  * modem-bits word and 0 is returned. Every other call goes to the real ioctl unchanged.
+ * tcflush(TCOFLUSH) on a pty slave (mono's DiscardOutBuffer) returns 0 without flushing: a
+ * pty holds written bytes until the peer reads them, so a flush right after a write would drop
+ * bytes that a real port has already sent (FIRMWARE/FirmwareUpgrader.cs writes, then discards).
  * Build: gcc -shared -fPIC -O2 -o stubs/ptyfix.so stubs/ptyfix.c -ldl
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>
 #include <errno.h>
 #include <stdarg.h>
+#include <string.h>
 #include <sys/ioctl.h>
+#include <termios.h>
+#include <unistd.h>
 
 static int modem_bits = TIOCM_DTR | TIOCM_RTS | TIOCM_CTS | TIOCM_DSR | TIOCM_CAR;
 
@@ -33,4 +39,15 @@ int ioctl(int fd, unsigned long request, ...)
         }
     }
     return r;
+}
+
+int tcflush(int fd, int queue_selector)
+{
+    static int (*real_tcflush)(int, int);
+    const char *name = ttyname(fd);
+    if (queue_selector == TCOFLUSH && name && strncmp(name, "/dev/pts/", 9) == 0)
+        return 0;
+    if (!real_tcflush)
+        real_tcflush = (int (*)(int, int))dlsym(RTLD_NEXT, "tcflush");
+    return real_tcflush(fd, queue_selector);
 }

@@ -3,15 +3,20 @@
 UscController.cs talk to. Written from the callers in this repository: it answers the
 commands they send, in the form they parse, from its own simulated state.
 
-usage: usc_sim.py <serial> <COMn> [--fw N] [--res R] [--dir DEVICEDIR]
+usage: usc_sim.py <serial> <COMn> [--fw N] [--res R] [--dir DEVICEDIR] [--boot]
 
-Creates in DEVICEDIR: COMn (symlink to a pty slave), COMn.usbid (USB id line) and
-COMn.state (JSON, rewritten atomically on every change). Prints "ready" when set up.
-SIGTERM/SIGINT removes the three files and exits.
+Creates in DEVICEDIR: COMn (symlink to a pty slave), COMn.usbid (USB id line),
+COMn.state (JSON, rewritten atomically on every change) and COMn.flash (see below). Prints
+"ready" when set up. SIGTERM/SIGINT removes these files and exits.
 
 Protocol as the clients use it: commands end in '\r'. Only queries answer, with one line
 ending in '\n' (no echo, no '\r', so values parse cleanly). The connect handshake 'p' is
 answered with the two bytes 'p','U'.
+
+Bootloader (mode 'boot'; entered by 'f' or 'fw u', or at start with --boot): the AVR109-style
+byte commands FIRMWARE/FirmwareUpgrader.cs sends, as an ATmega168 (16 KiB flash, addresses in
+words, high byte first; 'B'/'g' counts in bytes). 'E' returns to the normal protocol. The flash
+is written to COMn.flash (raw bytes) at start and on every change.
 """
 import argparse, json, os, select, signal, sys, time, tty
 
@@ -32,6 +37,9 @@ SETTERS = {'s': ('speed', int), 'a': ('accel', int), 'd': ('decel', int),
            'zs': ('zp_reset_u', bool), 'zr': ('zp_report_u', bool), 'zb': ('zp_stop_u', bool),
            'cst': ('count_steps_t', bool), 'dir': ('dir_t', bool), 'ent': ('enable_t', bool),
            'zrt': ('zp_report_t', bool), 'zst': ('zp_reset_t', bool), 'zbt': ('zp_stop_t', bool)}
+FLASH_SIZE, BOOT_BLOCK = 16384, 128   # ATmega168 (signature 1E 94 06), block = one page
+BOOT_ARGS = {'A': 2, 'T': 1, 'B': 3, 'g': 3, 'c': 1, 'C': 1, 'x': 1, 'y': 1}   # argument bytes
+BOOT_CR = 'PLTxym'                    # commands answered with a bare '\r'
 
 
 def to_flag(s):
@@ -58,6 +66,10 @@ class Sim:
         self.homed = False
         self.saved_position = None
         self.mode = 'usb'                    # command mode; other modes may be added to MODES
+        self.flash = bytearray(b'\xff' * FLASH_SIZE)
+        self.eeprom = bytearray(b'\xff' * 512)
+        self.addr = 0                        # bootloader address (words for flash)
+        self.flash_path = self.link + '.flash'
         self.buf = b''
         self.last = time.monotonic()
 
@@ -72,10 +84,11 @@ class Sim:
         os.symlink(os.ttyname(self.slave), self.link)
         with open(self.usbid_path, 'w') as f:
             f.write('USB\\VID_10C4&PID_EA60\\%s\n' % self.serial)
+        self.save_flash()
         self.save_state()
 
     def cleanup(self):
-        for p in (self.link, self.usbid_path, self.state_path):
+        for p in (self.link, self.usbid_path, self.state_path, self.flash_path):
             try:
                 os.remove(p)
             except OSError:
@@ -91,6 +104,11 @@ class Sim:
         with open(tmp, 'w') as f:
             json.dump(st, f, indent=1)
         os.replace(tmp, self.state_path)
+
+    def save_flash(self):
+        with open(self.flash_path + '.tmp', 'wb') as f:
+            f.write(self.flash)
+        os.replace(self.flash_path + '.tmp', self.flash_path)
 
     # ---- motion -------------------------------------------------------------------------
     def position(self):
@@ -137,7 +155,7 @@ class Sim:
 
     def feed_usb(self, data):
         self.buf += data
-        while True:
+        while self.mode == 'usb':
             i = min([k for k in (self.buf.find(b'\r'), self.buf.find(b'\n')) if k >= 0], default=-1)
             if i < 0:
                 break
@@ -193,6 +211,14 @@ class Sim:
             self.stop()
             self.pos = float(int(arg))
             self.target = int(arg)
+        elif cmd in ('dir', 'ent') and arg.strip():
+            # Step/dir input override (FormSettings_v26): 'off' hands the input back to the
+            # terminal; a level ('cw'/'ccw', '1'/'0') turns the override on with that level.
+            a = arg.strip().lower()
+            key = SETTERS[cmd][0]                # dir_t / enable_t
+            p['software_' + key] = 0 if a == 'off' else 1
+            if a != 'off':
+                p[key] = 1 if a in ('cw', '1', 'true') else 0
         elif cmd in SETTERS and arg.strip():
             key, kind = SETTERS[cmd]
             a = arg.strip()
@@ -213,9 +239,71 @@ class Sim:
                 self.target = self.saved_position
         elif cmd == 'u':
             pass                             # clear error: this stand-in never sets one
+        elif cmd == 'f' or (cmd == 'fw' and arg.strip() == 'u'):
+            self.mode, self.addr = 'boot', 0  # jump to the bootloader
         # anything else is ignored
 
-    MODES = {'usb': feed_usb}
+    def feed_boot(self, data):
+        self.buf += data
+        while self.buf and self.mode == 'boot':
+            c = chr(self.buf[0])
+            n = 1 + BOOT_ARGS.get(c, 0)
+            if c == 'B' and len(self.buf) >= 4:
+                n += (self.buf[1] << 8) | self.buf[2]
+            if len(self.buf) < n:
+                break
+            arg, self.buf = self.buf[1:n], self.buf[n:]
+            self.boot_command(c, arg)
+            self.save_state()
+
+    def boot_command(self, c, arg):
+        mem = self.flash if arg[2:3] == b'F' else self.eeprom
+        at = self.addr * 2 if mem is self.flash else self.addr
+        if c == 'S':
+            self.reply('AVRBOOT')
+        elif c in 'ab':
+            self.reply('Y' if c == 'a' else 'Y' + chr(BOOT_BLOCK >> 8) + chr(BOOT_BLOCK & 0xFF))
+        elif c == 't':
+            self.reply('u\0')                # one device code ('u': 128-byte pages), then 0
+        elif c == 's':
+            self.reply('\x06\x94\x1e')      # signature, last byte first
+        elif c == 'p':
+            self.reply('S')                  # programmer type: serial
+        elif c == 'A':
+            self.addr = (arg[0] << 8) | arg[1]
+            self.reply('\r')
+        elif c == 'e':
+            self.flash[:] = b'\xff' * FLASH_SIZE
+            self.save_flash()
+            self.reply('\r')
+        elif c == 'B':
+            data = arg[3:]
+            mem[at:at + len(data)] = data
+            self.addr += len(data) // 2 if mem is self.flash else len(data)
+            if mem is self.flash:
+                self.save_flash()
+            self.reply('\r')
+        elif c == 'g':
+            k = (arg[0] << 8) | arg[1]
+            self.reply(mem[at:at + k].decode('latin-1'))
+            self.addr += k // 2 if mem is self.flash else k
+        elif c == 'R':                       # word at the address, high byte first
+            self.reply(chr(self.flash[self.addr * 2 + 1]) + chr(self.flash[self.addr * 2]))
+            self.addr += 1
+        elif c in 'cC':                      # low / high byte of the word at the address
+            self.flash[self.addr * 2 + (c == 'C')] = arg[0]
+            self.addr += c == 'C'
+            self.save_flash()
+            self.reply('\r')
+        elif c == 'E':
+            self.reply('\r')
+            self.mode = 'usb'                # leave the bootloader: normal protocol again
+        elif c in BOOT_CR:
+            self.reply('\r')
+        elif c != '\x1b':                    # ESC is ignored; anything else is unknown
+            self.reply('?')
+
+    MODES = {'usb': feed_usb, 'boot': feed_boot}
 
     def run(self):
         while True:
@@ -226,7 +314,12 @@ class Sim:
                     data = os.read(self.master, 4096)
                 except (BlockingIOError, OSError):
                     continue
-                self.MODES[self.mode](self, data)
+                while True:                  # a mode switch hands the rest on to the new mode
+                    mode = self.mode
+                    self.MODES[mode](self, data)
+                    if self.mode == mode:
+                        break
+                    data, self.buf = self.buf, b''
 
 
 def main():
@@ -236,8 +329,11 @@ def main():
     ap.add_argument('--fw', type=int, default=13)
     ap.add_argument('--res', type=int, default=2, choices=sorted(RES_CHAR))
     ap.add_argument('--dir', default='.')
+    ap.add_argument('--boot', action='store_true', help='start in the bootloader')
     a = ap.parse_args()
     sim = Sim(a.serial, a.port, a.fw, a.res, os.path.abspath(a.dir))
+    if a.boot:
+        sim.mode = 'boot'
     for sig in (signal.SIGTERM, signal.SIGINT):
         signal.signal(sig, lambda *_: sys.exit(0))
     try:
