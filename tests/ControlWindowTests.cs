@@ -24,24 +24,10 @@ public class ControlWindowTests
 
     static T F<T>(FormWp wp, string name) { return Gui.Field<T>(wp, name); }
 
-    /// <summary>Raises a protected On* event method of a control, as the user's input would.</summary>
-    static void Raise(Control c, string method, EventArgs e)
-    {
-        c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
-    }
-
-    static void Enter(TextBox box, string text)
-    {
-        box.Text = text;
-        Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Return));
-    }
-
-    /// <summary>The step position for a percentage: cos^2 law, offset in degrees, 43.33.. steps per degree
-    /// times the controller's resolution.</summary>
+    /// <summary>The step position for a percentage on this simulator.</summary>
     static int Steps(Simulator sim, double percent, double offset = 0)
     {
-        double angle = Math.Acos(Math.Sqrt(percent / 100)) * 180.0 / (2.0 * Math.PI);
-        return (int)Math.Round((angle - offset) * 43.333333333333336 * sim.GetInt("resolution"), 0);
+        return Simulator.Steps(offset, percent, sim.GetInt("resolution"));
     }
 
     /// <summary>A settings file for serial as the program writes it: offset in degrees, power 0..200 mW.</summary>
@@ -78,18 +64,18 @@ public class ControlWindowTests
                 Assert.Contains(Gui.Seen, m => m.StartsWith("Initial startup|"));
                 Assert.True(File.Exists(Path.Combine(Gui.SettingsDir, "5ATT0201.xml")));
 
-                Enter(F<TextBox>(wp, "textBox_SetRatio"), "50");
+                Gui.Enter(F<TextBox>(wp, "textBox_SetRatio"), "50");
                 F<Button>(wp, "btn_Go").PerformClick();
                 Assert.True(Arrived(sim, Steps(sim, 50)), sim.Get("position"));
                 Assert.True(Gui.WaitUntil(() => F<Label>(wp, "label_Big_Percent").Text == "50.0"), F<Label>(wp, "label_Big_Percent").Text);
 
-                Enter(F<TextBox>(wp, "textBox_SetRatio"), "100");
+                Gui.Enter(F<TextBox>(wp, "textBox_SetRatio"), "100");
                 Assert.True(sim.WaitFor(s => s.Get("moving") == "move", 3000));
                 F<Button>(wp, "btn_Stop").PerformClick();
                 Assert.True(sim.WaitFor(s => s.GetInt("run_state") == 0, 3000));
                 Assert.NotEqual(0, sim.GetInt("position"));
 
-                Enter(F<TextBox>(wp, "textBox_SetRatio"), "0");
+                Gui.Enter(F<TextBox>(wp, "textBox_SetRatio"), "0");
                 Assert.True(sim.WaitFor(s => s.Get("moving") == "move", 3000));
                 var selector = Application.OpenForms.OfType<FormDeviceSelector.FormDeviceSelector>().Single();
                 wp.Close();
@@ -112,7 +98,7 @@ public class ControlWindowTests
                 FormWp wp = Open();
                 Assert.DoesNotContain(Gui.Seen, m => m.StartsWith("Initial startup|"));
                 Assert.Equal("50.50", F<Button>(wp, "btnP1").Text);                  // preset 0.2525 of 200 mW
-                Enter(F<TextBox>(wp, "textBox_SetPower"), "100");
+                Gui.Enter(F<TextBox>(wp, "textBox_SetPower"), "100");
                 Assert.True(Arrived(sim, Steps(sim, 50, 2)), sim.Get("position"));   // 100 of 0..200 mW
                 Assert.True(Gui.WaitUntil(() => F<Label>(wp, "label_Big_mW").Text == "99.97"), F<Label>(wp, "label_Big_mW").Text);
                 Assert.Equal("50.0", F<Label>(wp, "label_Big_Percent").Text);
@@ -130,7 +116,7 @@ public class ControlWindowTests
             {
                 FormWp wp = Open();
                 Button p1 = F<Button>(wp, "btnP1");
-                Raise(p1, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                Gui.Raise(p1, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 Assert.True(Arrived(sim, Steps(sim, 25.25)), sim.Get("position"));
 
                 Gui.OnDialog<FormEditPreset>(d =>
@@ -138,7 +124,7 @@ public class ControlWindowTests
                     Gui.Field<TextBox[]>(d, "textBoxes")[1].Text = "40";
                     Gui.Field<Button>(d, "btnOk").PerformClick();
                 });
-                Raise(p1, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+                Gui.Raise(p1, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
                 Assert.Equal("40", p1.Text);
                 Assert.Contains("<double>0.4</double>", File.ReadAllText(Path.Combine(Gui.SettingsDir, "5ATT0203.xml")));
             });
@@ -157,14 +143,14 @@ public class ControlWindowTests
                 var bars = F<D_TRACKBARS.D_ExtendedTrackbars>(wp, "ExtendedTrackbars_ZoomControl");
                 TrackBar lower = Gui.Field<TrackBar>(bars, "trackBar_Lower");
                 lower.Value = 200;                                  // 0.25 % per tick
-                Raise(lower, "OnScroll", EventArgs.Empty);
-                Raise(lower, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+                Gui.Raise(lower, "OnScroll", EventArgs.Empty);
+                Gui.Raise(lower, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 Assert.True(Arrived(sim, Steps(sim, 50)), sim.Get("position"));
                 Assert.Equal("50.00", F<TextBox>(wp, "textBox_SetRatio").Text);
 
-                Raise(wp, "OnKeyDown", new KeyEventArgs(Keys.Left));
-                Raise(wp, "OnKeyDown", new KeyEventArgs(Keys.Left));
-                Raise(lower, "OnKeyUp", new KeyEventArgs(Keys.Left));
+                Gui.Raise(wp, "OnKeyDown", new KeyEventArgs(Keys.Left));
+                Gui.Raise(wp, "OnKeyDown", new KeyEventArgs(Keys.Left));
+                Gui.Raise(lower, "OnKeyUp", new KeyEventArgs(Keys.Left));
                 Assert.True(Arrived(sim, Steps(sim, 49.5)), sim.Get("position"));
                 Assert.Equal("49.50", F<TextBox>(wp, "textBox_SetRatio").Text);
             });
@@ -211,18 +197,18 @@ public class ControlWindowTests
                 var left = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
                 Button back = F<Button>(wp, "btnBackwards"), fwd = F<Button>(wp, "btnForward");
                 Assert.True(back.Visible && fwd.Visible);
-                Raise(back, "OnMouseDown", left);                    // << towards 0 %: 45 deg
+                Gui.Raise(back, "OnMouseDown", left);                    // << towards 0 %: 45 deg
                 Assert.True(sim.WaitFor(s => s.Get("moving") == "jog" && s.GetInt("target") == Steps(sim, 0), 3000), sim.Get("target"));
                 Gui.Pump(600);
-                Raise(back, "OnMouseUp", left);
+                Gui.Raise(back, "OnMouseUp", left);
                 Assert.True(sim.WaitFor(s => s.GetInt("run_state") == 0, 3000));
                 int reached = sim.GetInt("position");
                 Assert.InRange(reached, 1, Steps(sim, 0) - 1);
 
-                Raise(fwd, "OnMouseDown", left);                     // >> towards 100 %: 0 deg
+                Gui.Raise(fwd, "OnMouseDown", left);                     // >> towards 100 %: 0 deg
                 Assert.True(sim.WaitFor(s => s.Get("moving") == "jog" && s.GetInt("target") == 0, 3000), sim.Get("target"));
                 Gui.Pump(200);
-                Raise(fwd, "OnMouseUp", left);
+                Gui.Raise(fwd, "OnMouseUp", left);
                 Assert.True(sim.WaitFor(s => s.GetInt("run_state") == 0, 3000));
                 Assert.InRange(sim.GetInt("position"), 1, reached - 1);
             });

@@ -130,6 +130,19 @@ public static class Gui
         throw new MissingFieldException(owner.GetType().Name, name);
     }
 
+    /// <summary>Calls a control's protected On* method, as the user's key or mouse action does.</summary>
+    public static void Raise(Control c, string method, EventArgs e)
+    {
+        c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+    }
+
+    /// <summary>Types into a box and presses Enter.</summary>
+    public static void Enter(TextBox box, string text)
+    {
+        box.Text = text;
+        Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Return));
+    }
+
     /// <summary>Pumps messages until the condition holds; false on timeout.</summary>
     public static bool WaitUntil(Func<bool> condition, int timeoutMs = 15000)
     {

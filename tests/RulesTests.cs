@@ -38,20 +38,6 @@ public class RulesTests
 
     static FormWp.Settings_Sw Change(FormWp.Settings_Sw s, Func<FormWp.Settings_Sw, FormWp.Settings_Sw> f) { return f(s); }
 
-    static int Steps(double offset, double percent, int resolution)
-    {
-        double angle = Math.Acos(Math.Sqrt(percent / 100)) * 180.0 / (2.0 * Math.PI);
-        return (int)Math.Round((angle - offset) * StepsPerDegree * resolution, 0);
-    }
-
-    /// <summary>Types into a box and presses Enter, as a user does.</summary>
-    static void Enter(TextBox box, string text)
-    {
-        box.Text = text;
-        typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(box, new object[] { new KeyEventArgs(Keys.Return) });
-    }
-
     [Fact]
     public void Ratio_angle_step_and_power_conversions()
     {
@@ -73,7 +59,7 @@ public class RulesTests
             foreach (double percent in new[] { 0, 25, 50, 65.3, 100 })
             {
                 int steps = wp.GetStepPositionFromRatio(percent / 100, true);
-                Assert.Equal(Steps(offset, percent, resolution), steps);
+                Assert.Equal(Simulator.Steps(offset, percent, resolution), steps);
                 Assert.Equal(steps, wp.GetStepPositionFromDegrees(wp.GetDegreesFromStepPosition(steps, true), true));
                 Assert.InRange(wp.GetDegreesFromStepPosition(steps, true) - wp.GetAngleFromRatio(percent / 100),
                     -0.5 / (StepsPerDegree * resolution), 0.5 / (StepsPerDegree * resolution));
@@ -185,9 +171,9 @@ public class RulesTests
         WithForm(serial, (sim, wp) =>
         {
             wp.settings_Sw = Change(wp.settings_Sw, s => { s.UseAbsoluteMeasUnits = true; return s; });
-            int target = Steps(0, double.Parse(typed), sim.GetInt("resolution")) + extraStep;
+            int target = Simulator.Steps(0, double.Parse(typed), sim.GetInt("resolution")) + extraStep;
 
-            Enter(Gui.Field<TextBox>(wp, "textBox_SetPower"), typed);
+            Gui.Enter(Gui.Field<TextBox>(wp, "textBox_SetPower"), typed);
 
             Assert.True(sim.WaitFor(s => s.GetInt("position") == target && s.GetInt("run_state") == 0, 10000), sim.Get("position"));
             Assert.Equal(shownPower, Gui.Field<TextBox>(wp, "textBox_SetPower").Text);

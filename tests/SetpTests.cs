@@ -40,12 +40,6 @@ public class SetpTests
     }
 
     /// <summary>round((angle(percent) - offset) * 43.33.. * resolution), the cos^2 law.</summary>
-    static int Steps(double offset, double percent, int resolution)
-    {
-        double angle = Math.Acos(Math.Sqrt(percent / 100)) * 180.0 / (2.0 * Math.PI);
-        return (int)Math.Round((angle - offset) * 43.333333333333336 * resolution, 0);
-    }
-
     [Fact]
     public void S1_SetsPowerFromArguments()
     {
@@ -55,7 +49,7 @@ public class SetpTests
             Assert.True(r.Item1 == 0, r.Item2);
             Assert.Contains("Done: 65.3%", r.Item2);
             Assert.Equal(0, sim.GetInt("run_state"));
-            Assert.Equal(Steps(-10.5, 65.3, sim.GetInt("resolution")), sim.GetInt("position"));
+            Assert.Equal(Simulator.Steps(-10.5, 65.3, sim.GetInt("resolution")), sim.GetInt("position"));
         }
     }
 
@@ -71,7 +65,7 @@ public class SetpTests
             Assert.True(r.Item1 == 0, r.Item2);
             Assert.Contains("homing..", r.Item2);
             Assert.True(sim.GetBool("homed"));
-            Assert.Equal(Steps(0, 65.3, sim.GetInt("resolution")), sim.GetInt("position"));
+            Assert.Equal(Simulator.Steps(0, 65.3, sim.GetInt("resolution")), sim.GetInt("position"));
         }
     }
 
@@ -81,7 +75,7 @@ public class SetpTests
         using (var sim = new Simulator())
         {
             Assert.Equal(0, RunSetp(sim.DeviceDir, "COM7 -90 0 -e -nowait").Item1);
-            int target = Steps(-90, 0, sim.GetInt("resolution"));   // several seconds of travel
+            int target = Simulator.Steps(-90, 0, sim.GetInt("resolution"));   // several seconds of travel
             var r = RunSetp(sim.DeviceDir, "COM7 0 50 -e -nostop");
             Assert.True(r.Item1 == 6, r.Item2);
             Assert.NotEqual(0, sim.GetInt("run_state"));
@@ -97,7 +91,7 @@ public class SetpTests
             var r = RunSetp(sim.DeviceDir, "COM7 -45 10 -e -nowait");
             Assert.True(r.Item1 == 0, r.Item2);
             Assert.NotEqual(0, sim.GetInt("run_state"));
-            int target = Steps(-45, 10, sim.GetInt("resolution"));
+            int target = Simulator.Steps(-45, 10, sim.GetInt("resolution"));
             Assert.True(sim.WaitFor(s => s.GetInt("run_state") == 0, 20000), "motor did not stop");
             Assert.Equal(target, sim.GetInt("position"));
         }
@@ -115,7 +109,7 @@ public class SetpTests
                 Assert.True(r.Item1 == 0, r.Item2);
                 Assert.Contains("Done: 65.3%", r.Item2);
                 Assert.True(sim.GetBool("homed"));              // -home from line 3
-                Assert.Equal(Steps(-10.5, 65.3, sim.GetInt("resolution")), sim.GetInt("position"));
+                Assert.Equal(Simulator.Steps(-10.5, 65.3, sim.GetInt("resolution")), sim.GetInt("position"));
             }
         }
         finally { Directory.Delete(Path.GetDirectoryName(exe), true); }

@@ -81,6 +81,14 @@ public sealed class Simulator : IDisposable
         return true;
     }
 
+    /// <summary>The step position for a percentage: cos^2 law, offset in degrees, 43.33.. steps per
+    /// degree times the controller's resolution.</summary>
+    public static int Steps(double offset, double percent, int resolution)
+    {
+        double angle = Math.Acos(Math.Sqrt(percent / 100)) * 180.0 / (2.0 * Math.PI);
+        return (int)Math.Round((angle - offset) * 43.333333333333336 * resolution, 0);
+    }
+
     [DllImport("libc")]
     private static extern int kill(int pid, int sig);
 
