@@ -47,6 +47,10 @@ public class SelectorTests
                 Assert.True(Gui.WaitUntil(() => List(s).Items.Count == 2));
                 Assert.StartsWith("|6ATT0103|COM3", Row(s, 0));
                 Assert.StartsWith("|5ATT0107|COM7", Row(s, 1));
+                bool about = false;
+                Gui.OnDialog<FORM_ABOUT.FormAbout>(f => { about = true; f.Close(); });
+                Gui.Field<ToolStripMenuItem>(s, "aboutToolStripMenuItem1").PerformClick();
+                Assert.True(about);
 
                 com7.Dispose();
                 Rescan(s);
