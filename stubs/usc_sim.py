@@ -43,7 +43,7 @@ BOOT_CR = 'PLTxym'                    # commands answered with a bare '\r'
 
 
 def to_flag(s):
-    # The clients send '1'/'0'; SetSleep/SetZpBreak* send bool.ToString() ("True"/"False").
+    # The clients send '1'/'0'.
     return 1 if s.strip().lower() in ('1', 'true') else 0
 
 

@@ -127,6 +127,16 @@ public class FirmwareTests
         using (var sim = new Simulator("5ATT0603", "COM5"))
             Gui.Run(sim.DeviceDir, () =>
             {
+                // As the control window opens it for firmware below 8: the scanned list is kept; with
+                // only the dedicated controller asked for, the list is empty and the text names it.
+                foreach (bool dedicated in new[] { false, true })
+                    using (var forced = new FormFwUpgrade(new STEPPER_COMMON.UsbInfo { portName = "COM5", serialNumber = "5ATT0603" }, false, dedicated, true, false))
+                    {
+                        forced.Show();
+                        var list = Gui.Field<ComboBox>(forced, "comboBoxComPorts");
+                        Assert.Equal(dedicated ? new string[0] : new[] { "COM5 (5ATT0603)" }, list.Items.Cast<string>());
+                        Assert.Equal("COM5 (5ATT0603)", list.Text);
+                    }
                 FormFwUpgrade f = Tool();
                 WithFirmware(() => Upgrade(f), "Firmware 4ATT v13.hex", good);
                 Assert.Contains(Gui.Seen, m => m.Contains("File \"Firmware 5ATT*.hex\" is not found"));

@@ -237,7 +237,7 @@ public class UscController
 						response = spReadline();
 						if (response.StartsWith(cmd.TrimEnd("\r".ToCharArray())) || response.StartsWith(cmd))
 						{
-							response = response.TrimStart(cmd.ToCharArray());
+							response = response.Substring(cmd.TrimEnd("\r".ToCharArray()).Length).TrimStart(" \r".ToCharArray());
 						}
 						break;
 					}
@@ -291,7 +291,7 @@ public class UscController
 				{
 					if (line[length - 3] == ' ' && line[length - 1] == '\r' && line[length - 2] == '>')
 					{
-						result = line.TrimStart(cmd.ToCharArray());
+						result = line.StartsWith(cmd.TrimEnd("\r".ToCharArray())) ? line.Substring(cmd.TrimEnd("\r".ToCharArray()).Length).TrimStart(" \r".ToCharArray()) : line;
 						result = result.TrimEnd(" >\r".ToCharArray());
 						return result;
 					}
@@ -300,6 +300,7 @@ public class UscController
 				{
 					logger.log("\r\nError:\r\nExecCmd: Response bad. Response was:" + line, true);
 				}
+				errorCount++;
 			}
 			catch (Exception)
 			{
@@ -472,11 +473,11 @@ public class UscController
 	{
 		Download_O_Status();
 		int currentPosition = settings_Hw.statusBe.stepPosition;
-		if (currentPosition + pos > int.MaxValue)
+		if ((long)currentPosition + pos > int.MaxValue)
 		{
 			throw new Exception(string.Concat("Relative move ", pos, " is too high! Valid range: ", int.MinValue.ToString(), "..", int.MaxValue.ToString(), " steps."));
 		}
-		if (currentPosition + pos < int.MinValue)
+		if ((long)currentPosition + pos < int.MinValue)
 		{
 			throw new Exception(string.Concat("Relative move ", pos, " is too low! Valid range: ", int.MinValue.ToString(), "..", int.MaxValue.ToString(), " steps."));
 		}
@@ -636,6 +637,10 @@ public class UscController
 				if (response.Contains(";"))
 				{
 					status = ParseCoordinatesAndRunningStatus(response);
+				}
+				else
+				{
+					throw new Exception("Error: No response while waiting stop");
 				}
 			}
 		}
@@ -894,19 +899,19 @@ public class UscController
 
 	public void SetZpBreakU(bool param)
 	{
-		ExecuteCmd(string.Format("zb " + param + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("zb " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetZpBreakT(bool param)
 	{
-		ExecuteCmd(string.Format("zbt " + param + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("zbt " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetSleep(bool param)
 	{
-		ExecuteCmd(string.Format("sl " + param + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("sl " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
@@ -1269,7 +1274,7 @@ public class UscController
 				}
 				break;
 			case UscController.FlbCmd.SetSwitchState:
-				ExecuteCmd(string.Format("+FLB {0} {0}\r", (char)Cmd, Parameter), UscController.CMD_TYPES.DoNotWaitResponse);
+				ExecuteCmd(string.Format("+FLB {0} {1:X2}\r", (char)Cmd, Parameter), UscController.CMD_TYPES.DoNotWaitResponse);
 				break;
 			case UscController.FlbCmd.Connect:
 				Disconnect();

@@ -389,6 +389,7 @@ public class UscController
 
                     DownloadSettings_ALL();
 
+                    watcher.EventArrived -= watcher_EventArrived;
                     watcher.EventArrived += watcher_EventArrived;
                     watcher.Query = new EventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 3");
                     watcher.Start();
@@ -542,7 +543,7 @@ public class UscController
                             ret = spReadline();
                             if (ret.StartsWith(cmd.TrimEnd(new char[] { '\r' })) || ret.StartsWith(cmd))
                             {
-                                ret = ret.TrimStart(cmd.ToCharArray());
+                                ret = ret.Substring(cmd.TrimEnd(new char[] { '\r' }).Length).TrimStart(new char[] { ' ', '\r' });
                             }
                         }
                         catch (Exception e)
@@ -596,7 +597,7 @@ public class UscController
                 {
                     if ((rxData[len2 - 3] == ' ') && (rxData[len2 - 1] == '\r') && (rxData[len2 - 2] == '>'))
                     {
-                        ret = rxData.TrimStart(cmd.ToCharArray());
+                        ret = rxData.StartsWith(cmd.TrimEnd(new char[] { '\r' })) ? rxData.Substring(cmd.TrimEnd(new char[] { '\r' }).Length).TrimStart(new char[] { ' ', '\r' }) : rxData;
                         ret = ret.TrimEnd(new char[] { ' ', '>', '\r' });
                         return ret;
                     }
@@ -783,9 +784,9 @@ public class UscController
 
         Int32 curPos = settings_Hw.statusBe.stepPosition;
 
-        if ((curPos + pos) > Int32.MaxValue)
+        if (((long)curPos + pos) > Int32.MaxValue)
             throw new Exception("Relative move " + pos + " is too high! Valid range: " + Int32.MinValue.ToString() + ".." + Int32.MaxValue.ToString() + " steps.");
-        if ((curPos + pos) < Int32.MinValue)
+        if (((long)curPos + pos) < Int32.MinValue)
             throw new Exception("Relative move " + pos + " is too low! Valid range: " + Int32.MinValue.ToString() + ".." + Int32.MaxValue.ToString() + " steps.");
 
         string st = ExecuteCmd(string.Format("m {0}\r", pos), CMD_TYPES.DoNotWaitResponse);                   
@@ -1054,6 +1055,8 @@ public class UscController
 
                 if (st.Contains(";"))
                     status = ParseCoordinatesAndRunningStatus(st);
+                else
+                    throw new Exception("Error: No response while waiting stop");
             }
         }
     }
@@ -1391,21 +1394,21 @@ public class UscController
     //zb
     public void SetZpBreakU(bool param)
     {
-        ExecuteCmd("zb " + param + "\r", CMD_TYPES.DoNotWaitResponse);
+        ExecuteCmd("zb " + D_FUNCTIONS.D_Conversion.BoolToChar(param) + "\r", CMD_TYPES.DoNotWaitResponse);
         DownloadSettings_pc_UscParameters_Main();
     }
 
     //zbt
     public void SetZpBreakT(bool param)
     {
-        ExecuteCmd("zbt " + param + "\r", CMD_TYPES.DoNotWaitResponse);        
+        ExecuteCmd("zbt " + D_FUNCTIONS.D_Conversion.BoolToChar(param) + "\r", CMD_TYPES.DoNotWaitResponse);        
         DownloadSettings_pc_UscParameters_Main();
     }
 
     //sl
     public void SetSleep(bool param)
     {
-        ExecuteCmd("sl " + param + "\r", CMD_TYPES.DoNotWaitResponse);
+        ExecuteCmd("sl " + D_FUNCTIONS.D_Conversion.BoolToChar(param) + "\r", CMD_TYPES.DoNotWaitResponse);
         DownloadSettings_pc_UscParameters_Main();
     }
 
@@ -1829,7 +1832,7 @@ public class UscController
 
             temp.StepPosition = Convert.ToInt32(tokens[1]);
         }
-        else new Exception("Error while parsing coordinates: " + response);
+        else throw new Exception("Error while parsing coordinates: " + response);
         return temp;
     }
 
@@ -1864,7 +1867,7 @@ public class UscController
                 break;
 
             case (byte)FlbCmd.SetSwitchState:
-                ExecuteCmd(string.Format("+FLB {0} {0}\r", (char)Cmd, Parameter), CMD_TYPES.DoNotWaitResponse);
+                ExecuteCmd(string.Format("+FLB {0} {1:X2}\r", (char)Cmd, Parameter), CMD_TYPES.DoNotWaitResponse);
                 break;
 
             case (byte)FlbCmd.Connect:

@@ -64,9 +64,11 @@ namespace D_FUNCTIONS_Console
                 System.Xml.Serialization.XmlSerializer writer =
                      new System.Xml.Serialization.XmlSerializer(data.GetType());
 
-                System.IO.TextWriter file = new System.IO.StreamWriter(filepath);
-                writer.Serialize(file, data);
-                file.Close();
+                using (System.IO.TextWriter file = new System.IO.StreamWriter(filepath))
+                {
+                    writer.Serialize(file, data);
+                    file.Close();
+                }
                 success = true;
             }
             catch
@@ -90,9 +92,9 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule(everyone,
-                    FileSystemRights.FullControl,
-                    InheritanceFlags.ContainerInherit,
-                    PropagationFlags.InheritOnly,
+                    FileSystemRights.ReadAndExecute,
+                    InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
+                    PropagationFlags.None,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -103,9 +105,9 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule(userDomain,
-                    FileSystemRights.FullControl,
-                    InheritanceFlags.ContainerInherit,
-                    PropagationFlags.InheritOnly,
+                    FileSystemRights.Modify,
+                    InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
+                    PropagationFlags.None,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -116,9 +118,9 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule(remoteUser,
-                    FileSystemRights.FullControl,
-                    InheritanceFlags.ContainerInherit,
-                    PropagationFlags.InheritOnly,
+                    FileSystemRights.ReadAndExecute,
+                    InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
+                    PropagationFlags.None,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -129,9 +131,9 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule("Everyone",
-                    FileSystemRights.FullControl,
-                    InheritanceFlags.ContainerInherit,
-                    PropagationFlags.InheritOnly,
+                    FileSystemRights.ReadAndExecute,
+                    InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
+                    PropagationFlags.None,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -142,9 +144,9 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule("Users",
-                    FileSystemRights.FullControl,
-                    InheritanceFlags.ContainerInherit,
-                    PropagationFlags.InheritOnly,
+                    FileSystemRights.Modify,
+                    InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
+                    PropagationFlags.None,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -174,7 +176,7 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule(everyone,
-                    FileSystemRights.FullControl,
+                    FileSystemRights.ReadAndExecute,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -185,7 +187,7 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule(userDomain,
-                    FileSystemRights.FullControl,
+                    FileSystemRights.Modify,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -196,7 +198,7 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule(remoteUser,
-                    FileSystemRights.FullControl,
+                    FileSystemRights.ReadAndExecute,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -207,7 +209,7 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule("Everyone",
-                    FileSystemRights.FullControl,
+                    FileSystemRights.ReadAndExecute,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -218,7 +220,7 @@ namespace D_FUNCTIONS_Console
             try
             {
                 returnRulesEnhansed.AddAccessRule(new FileSystemAccessRule("Users",
-                    FileSystemRights.FullControl,
+                    FileSystemRights.Modify,
                     AccessControlType.Allow));
                 returnRulesWithoutNew = returnRulesEnhansed;
             }
@@ -235,7 +237,7 @@ namespace D_FUNCTIONS_Console
 
         /// <summary>
         /// check if file exists, if not - generate one
-        /// serialize with xml file with grand permissions for all users
+        /// serialize with xml file that all local users may modify and everyone may read
         /// </summary>
         /// <param name="fileName"></param>
         /// <param name="data"></param>
@@ -324,6 +326,7 @@ namespace D_FUNCTIONS_Console
                 doc.DocumentElement.AppendChild(new_element);
 
                 doc.Save(path);
+                return true;
             }
             catch (Exception e)
             {

@@ -47,6 +47,7 @@ namespace setp
             // The flags are parsed first so -f is known before deciding where port and offset come
             // from.
             parseArgs(args); //initial arg pasing
+            if (bShowHelp) { showHelp(); return 2; }
             EssentialArgStrings eas; //all essential arguments are collected here
             if (bLookFile) //reading parameters from file
             {

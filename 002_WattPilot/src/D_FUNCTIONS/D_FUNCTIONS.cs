@@ -39,7 +39,7 @@ namespace D_FUNCTIONS
         public static string TrimStart(string sourceString, string stringToRemove)
         {
 
-            int startIndex = sourceString.IndexOf(stringToRemove);
+            int startIndex = sourceString.StartsWith(stringToRemove) ? 0 : -1;
 
             string targetString = (startIndex < 0)
             ? sourceString

@@ -17,7 +17,7 @@ namespace FIRMWARE
         private Thread rxThread;
 
         private const string CP_VID = "10c4";
-        private const string CP_PID = "10c4";
+        private const string CP_PID = "ea60";
 
         public AvrBootloaderInfo avrBootloaderInfo;
         
@@ -137,6 +137,7 @@ namespace FIRMWARE
                 try
                 {
                     Comm = (string)key.GetValue("PortName");
+                    key.Close();
                 }
 
 
@@ -299,12 +300,14 @@ namespace FIRMWARE
             {
                 avrBootloaderInfo.AVRname = "m8";
                 avrBootloaderInfo.FlashSize = 0x2000;
+                avrBootloaderInfo.EepromSize = 512;
                 return true;
             }
             else if (signatureBytes[0] == 0x1E && signatureBytes[1] == 0x94 && signatureBytes[2] == 0x06)
             {
                 avrBootloaderInfo.AVRname = "m168";
                 avrBootloaderInfo.FlashSize = 0x4000;
+                avrBootloaderInfo.EepromSize = 512;
                 return true;
             }
             else
@@ -590,6 +593,7 @@ namespace FIRMWARE
                     catch (Exception ex)
                     {
                         MessageBox.Show("Error2.1\r\n" + ex.Message);
+                        sp.Dispose();
                         return false;
                     }
                 }
@@ -610,6 +614,7 @@ namespace FIRMWARE
             blockLoadIndex = 0;
 
             eepromEndAddress = avrBootloaderInfo.EepromSize - 1;
+            avrBootloaderInfo.EepromContentRead = new byte[avrBootloaderInfo.EepromSize];
             int tmpSize;
             int n = blockLoadIndex;
             for (; n <= eepromEndAddress; )
@@ -787,6 +792,7 @@ namespace FIRMWARE
             catch (TimeoutException)
             {
                 MessageBox.Show("Error #2 timeout Setting address, did not return CR after 'A'-command.");
+                throw;
             }
         }
 
@@ -891,7 +897,7 @@ namespace FIRMWARE
                 writeFlashLowByte(0xff);
                 writeFlashHighByte(hexdecoder.getData(dataToFlashIndex));
                 dataToFlashIndex += 1;
-                if (avrBootloaderInfo.PageSize != -1 && dataToFlashIndex % avrBootloaderInfo.PageSize != 0)
+                if (avrBootloaderInfo.PageSize != -1 && dataToFlashIndex % avrBootloaderInfo.PageSize == 0)
                 {
                     setAddress(dataToFlashIndex - 1 >> 1);
                     writeFlashPage();
@@ -1209,7 +1215,7 @@ namespace FIRMWARE
                         {
                             string[] t = tempStr.Split('\n');
 
-                            foreach (string str in t)
+                            foreach (string str in t.Take(t.Length - 1))
                             {
                                     if (!(str == ""))
                                     parseMe.Enqueue(str);
@@ -1227,6 +1233,8 @@ namespace FIRMWARE
                                     case 'o':
                                         if (serialPortRxedString.Length >= 3)
                                         {
+                                            if (serialPortRxedString.Substring(1).StartsWith("0;"))
+                                                zxAlreadySent = false;
                                         }
                                         else
                                         {
@@ -1279,7 +1287,7 @@ namespace FIRMWARE
 
                             newStringAvailable = false;
 
-                            tempStr = "";
+                            tempStr = t[t.Length - 1];
 
                             
                         }

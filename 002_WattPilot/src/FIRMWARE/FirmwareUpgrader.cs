@@ -224,6 +224,7 @@ namespace FIRMWARE
                 if (isDevicePresent(comPortName))
                 {
                     sp = new SerialPort(comPortName, 38400, Parity.None, 8, StopBits.One);
+                    sp.ReadTimeout = 1000; //readTimeout in miliseconds
                     sp.Open();
                 }
                 else
@@ -388,7 +389,7 @@ namespace FIRMWARE
             {
                 if (loopIsRunningConnect)
                 {
-                    while (loopIsRunningConnect || timeIsOut > 0)
+                    while (loopIsRunningConnect && timeIsOut > 0)
                     {
                         Thread.Sleep(100);
                         timeIsOut -= 100;
@@ -407,7 +408,7 @@ namespace FIRMWARE
             {
                 if (loopIsRunningWrite)
                 {
-                    while (loopIsRunningWrite || timeIsOut > 0)
+                    while (loopIsRunningWrite && timeIsOut > 0)
                     {
                         Thread.Sleep(100);
                         timeIsOut -= 100;
@@ -426,7 +427,7 @@ namespace FIRMWARE
             {
                 if (loopIsRunningWriteVerify)
                 {
-                    while (loopIsRunningWriteVerify || timeIsOut > 0)
+                    while (loopIsRunningWriteVerify && timeIsOut > 0)
                     {
                         Thread.Sleep(100);
                         timeIsOut -= 100;
@@ -445,7 +446,7 @@ namespace FIRMWARE
             {
                 if (loopIsRunningVerify)
                 {
-                    while (loopIsRunningVerify || timeIsOut > 0)
+                    while (loopIsRunningVerify && timeIsOut > 0)
                     {
                         Thread.Sleep(100);
                         timeIsOut -= 100;
@@ -659,18 +660,21 @@ namespace FIRMWARE
             {
                 avrBootloaderInfo.AVRname = "m8";
                 avrBootloaderInfo.FlashSize = 8192;
+                avrBootloaderInfo.EepromSize = 512;
                 return true;
             }
             if (signatureBytes[0] == 0x1E && signatureBytes[1] == 0x94 && signatureBytes[2] == 0x06)
             {
                 avrBootloaderInfo.AVRname = "m168";
                 avrBootloaderInfo.FlashSize = 16384;
+                avrBootloaderInfo.EepromSize = 512;
                 return true;
             }
             if (signatureBytes[0] == 0x1E && signatureBytes[1] == 0x95 && signatureBytes[2] == 0x14)
             {
                 avrBootloaderInfo.AVRname = "m328";
                 avrBootloaderInfo.FlashSize = 32768;
+                avrBootloaderInfo.EepromSize = 1024;
                 return true;
             }
 
@@ -988,6 +992,7 @@ namespace FIRMWARE
             n = 0;
 
             int addressStop = avrBootloaderInfo.EepromSize - 1;
+            avrBootloaderInfo.EepromContentRead = new byte[avrBootloaderInfo.EepromSize];
 
 
             int bytecount;
@@ -1024,6 +1029,7 @@ namespace FIRMWARE
         public bool writeEEPROM(string hexData)
         {
             IntelHexDecoder decoder = new IntelHexDecoder(avrBootloaderInfo.FlashSize);
+            decoder.Decode(hexData);
 
             int i, addressStart, addressStop;
             int blockSize = avrBootloaderInfo.BlockSize;
@@ -1246,12 +1252,14 @@ namespace FIRMWARE
                 if (c != (byte)13)
                 {
                     MessageBox.Show("Error #1 Setting address, did not return CR after 'A'-command.");
+                    throw new Exception("Error #1 Setting address, did not return CR after 'A'-command.");
                 }
             }
-            catch (Exception exc)
+            catch (TimeoutException exc)
             {
                 //timeout settins
                 MessageBox.Show("Error #2 timeout Setting address, did not return CR after 'A'-command.\r\n" + exc.Message + ", " + getLineErr(exc));
+                throw;
             }
         }
 
@@ -2365,6 +2373,7 @@ namespace FIRMWARE
                     if (this.bCancelAll == true)
                     {
                         //cancelled
+                        this.loopIsRunningWriteVerify = false;
                         return;
                     }
                     if (verifyFlash(this.hexFile))

@@ -59,9 +59,9 @@ namespace FIRMWARE
                 labelWarning.Visible = true;
             }
             forcedUpgradeInfo = controller;
-            // This stores the negation of the parameter. When true, refreshDeviceList clears the
-            // scanned list, and only the text of the passed controller remains.
-            bHideUnusedControllersInList = !showOnlyDedicatedControllerInList;
+            // When true, refreshDeviceList clears the scanned list, and only the text of the passed
+            // controller remains.
+            bHideUnusedControllersInList = showOnlyDedicatedControllerInList;
             bShowFwButtonText = showFwButton;
             bShowAllSerialPorts = showAllSerialPorts;
             activateControls();
@@ -733,6 +733,10 @@ namespace FIRMWARE
                     return;
                 }
             }
+            else
+            {
+                return;
+            }
             decoder.Decode(hexFile);
          
             saveDialog.Filter = "*.hex|*.hex";
@@ -740,9 +744,8 @@ namespace FIRMWARE
            
             if (saveDialog.ShowDialog() == DialogResult.OK)
             {
-                // The writer is opened in append mode, so picking an existing file adds to its end
-                // rather than replacing it.
-                StreamWriter sw = new StreamWriter(saveDialog.FileName, true);
+                // The writer replaces an existing file.
+                StreamWriter sw = new StreamWriter(saveDialog.FileName, false);
                 for (int i = decoder.data.Length - byteCount; i < decoder.data.Length; i++)
                 {
                     decoder.data[i] = characterToFill;

@@ -42,11 +42,11 @@ namespace MainFormSource
             var g = e.Graphics;
             // Integer division: a 100-pixel panel gives (100-1)/2 = 49.
             var radius = (panelCircle.Width - 1)/2;
-            g.DrawEllipse(new Pen(new SolidBrush(Color.Black)), new Rectangle(0, 0, panelCircle.Width - 1,panelCircle.Height-1)); //Рисуем сам круг
+            g.DrawEllipse(Pens.Black, new Rectangle(0, 0, panelCircle.Width - 1,panelCircle.Height-1)); //Рисуем сам круг
             // The needle runs from half the radius out to the rim. With y pointing down, positive
             // angles turn clockwise. At 0 degrees on a 100-pixel panel it runs from (74,49) to
             // (98,49).
-            g.DrawLine(new Pen(new SolidBrush(Color.Black)), 
+            g.DrawLine(Pens.Black, 
             new Point( //Первая точка - начало линии
             (int)((panelCircle.Width - 1) / 2.0 + radius / 2.0 * Math.Cos(Math.PI * degreeGlobal / 180)),
             (int)((panelCircle.Height-1)/2.0 + radius / 2.0 * Math.Sin(Math.PI * degreeGlobal / 180))),

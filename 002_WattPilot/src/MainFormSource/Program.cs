@@ -8,8 +8,8 @@ namespace MainFormSource
     {
         private static Mutex _m;
         /// <summary>
-        /// OpenExisting throws when no instance holds the name, so only the catch path creates and
-        /// owns the mutex.
+        /// OpenExisting throws when no instance holds the name, so only the catch path creates the
+        /// mutex, and owns it unless another instance created it first.
         /// </summary>
         static bool IsSingleInstance()
         {
@@ -20,8 +20,9 @@ namespace MainFormSource
             }
             catch
             {
-                _m = new Mutex(true, "Watt_Pilot_Selector");
-                return true;
+                bool createdNew;
+                _m = new Mutex(true, "Watt_Pilot_Selector", out createdNew);
+                return createdNew;
             }
         }
 

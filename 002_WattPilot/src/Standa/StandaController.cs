@@ -131,7 +131,7 @@ namespace Standa
                 for (int i = 0; i < device_count; ++i)
                 {
                     name_device = ximc.API.get_device_name(device_enumeration_ptr, i);
-                    if (name_device.Contains(portName))
+                    if (name_device.EndsWith(portName))
                     {
                         device = ximc.API.open_device(name_device);
                         
@@ -171,9 +171,10 @@ namespace Standa
         {
             ximc.Result _result = ximc.API.get_engine_settings(device, out var getEngineSettings);
             // MicrostepMode counts from 1, and each step up doubles the microsteps per full step:
-            // mode 1 gives 1 << 0 = 1 and mode 5 gives 1 << 4 = 16. Resolution is assigned from
-            // whatever the call filled in, before the result is checked.
-            settings_Hw.Resolution = (RESOLUTIONS)(1 << ((int)getEngineSettings.MicrostepMode - 1));
+            // mode 1 gives 1 << 0 = 1 and mode 5 gives 1 << 4 = 16. Resolution is assigned only
+            // when the read succeeded.
+            if (_result == ximc.Result.Ok)
+                settings_Hw.Resolution = (RESOLUTIONS)(1 << ((int)getEngineSettings.MicrostepMode - 1));
 
             if (_result == ximc.Result.Ok)
                 return true;
@@ -194,10 +195,9 @@ namespace Standa
         public void DownloadSettings_ALL()
         {
             // Resolution is read by DownloadSettings_pc_UscParameters_Main, and position
-            // conversions depend on it. Download_O_Status runs before that read, so on the first
-            // download its StepPosition is computed with the previous Resolution.
-            Download_O_Status();
+            // conversions depend on it, so it is read before Download_O_Status.
             DownloadSettings_pc_UscParameters_Main();
+            Download_O_Status();
             getSettings_Name();
             settings_Hw.settingsStanda.brake_settings       = getSettings_Brake();
             settings_Hw.settingsStanda.control_settings     = getSettings_Control();
@@ -716,14 +716,16 @@ namespace Standa
                 // Stopping the timer here makes every tick one-shot. The next tick happens only
                 // after Continue re-enables the timer.
                 timerJog.Stop();
-                // The flag is cleared before stepping, so one call to Continue buys exactly one
-                // step.
-                if (contin)
+                // The flag is read and cleared in one step before stepping, so one call to Continue
+                // buys exactly one step.
+                bool go;
+                lock (locker)
                 {
-                    lock (locker)
-                    {
-                        contin = false;
-                    }
+                    go = contin;
+                    contin = false;
+                }
+                if (go)
+                {
                     if (jogMethod == 0)   // двигается к определенному положению.
                     {
                         lock (locker)

@@ -218,6 +218,8 @@ namespace UsbConnectivityChecker
                         else
                             {
                                 DeviceID = "";
+                                Marshal.FreeHGlobal(buffer);
+                                i++;
                                 continue;
                             }
                         
@@ -242,11 +244,15 @@ namespace UsbConnectivityChecker
                             else
                             {
                                 ParentID = "";
+                                Marshal.FreeHGlobal(buffer);
+                                i++;
                                 continue;
                             }
                         }
                         else
                         {
+                            Marshal.FreeHGlobal(buffer);
+                            i++;
                             continue;
                         }
 
@@ -300,6 +306,7 @@ namespace UsbConnectivityChecker
                             ret.Add(z);
                         }
                     }
+                    Marshal.FreeHGlobal(buffer);
                     i++;
                 }
             }

@@ -114,6 +114,7 @@ namespace WattPilot
             toolTip1.SetToolTip(this.b8, toolTipText0);
 
             // Will get updated values when user clicks on StepPosition or DriveToZero buttons
+            this.currentStepPosition = this.formParent.controller.settings_Hw.Position;
             this.formParent.OnCoordinateRefreshed += new FormWp.CoordinateRefreshedEventHandler(updateCoordText);
         }
 
@@ -205,6 +206,9 @@ namespace WattPilot
                                 // dismissed.
                                 this.Invoke(new EventHandler(delegate
                                 {
+                                    // Cancel runs on this thread too: once it has cleared the
+                                    // flag, the stop it caused is not taken for the zero switch.
+                                    if (!this.formParent.__IO_bIsHoming) return;
                                     // SetHome is issued only once the motor has stopped at the
                                     // hardware zero switch.
                                     this.formParent.controller.SetHome();
@@ -379,12 +383,12 @@ namespace WattPilot
             try
             {
                 // Captions come from ListCalibrationButtonNames as signed step counts; "-100"
-                // requests a relative move of -100 steps. A caption that does not parse is
-                // swallowed and nothing moves.
+                // requests a relative move of -100 steps. A caption that does not parse, or a
+                // move that fails, is reported and the min/max choice is kept.
                 int moveSteps = int.Parse(((Button)sender).Text); // get number from button text
                 this.formParent.controller.MoveXRel(moveSteps); // move with button modifier            
             }
-            catch { }
+            catch (Exception ex) { MessageBox.Show(ex.Message, "Error:"); return; }
             // Any move invalidates the min/max choice from step 4.
             this.radioButtonMaximum.Checked = this.radioButtonMinimum.Checked = false;
         }
@@ -530,8 +534,8 @@ namespace WattPilot
             // force clear radio buttons
             this.radioButtonMaximum.Checked = this.radioButtonMinimum.Checked = false;
 
-            // currentStepPosition is only updated by OnCoordinateRefreshed. Before the first
-            // refresh it is 0, so this check passes.
+            // currentStepPosition starts at the controller's last read position and is updated by
+            // OnCoordinateRefreshed.
             if (this.currentStepPosition != 0) // If not hardware zero position, shows error box.
             {
                 // If not in home position, show message.

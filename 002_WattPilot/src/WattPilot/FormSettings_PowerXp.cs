@@ -144,37 +144,44 @@ namespace WattPilot
 				isSuccess = false;
 			}
 
-			if (isSuccess)
+			// The guard is lowered even when a value from the controller is out of a control's range.
+			try
 			{
-                D_CONTROLS.EnableControls(true, this.groupBoxGeneralSettings.Controls);
-                btn_SaveSettings.Enabled = 
-                btn_ReadSettings.Enabled = true;
-                if (isVersionForDebug)
-                {
-                    this.arrangeControls_DEBUG();
-                }
-                else
-                {
-                    this.arrangeControls_NORMAL();
-                }
-                // MicrostepMode 1 maps to index 0 (full steps) and 9 maps to index 8 (1/256). A
-                // mode above 9 gives an index past the nine items, which makes the setter throw. A
-                // mode of 0 gives -1, which clears the selection.
-                comboBox_Resolution.SelectedIndex = Resolution2SelectedIndex(engineSettingsNew.MicrostepMode);
-                // Each value must lie within the control's Minimum..Maximum from the designer
-                // (1..65535 here, 1..1000000 for speeds). A value outside that range makes the
-                // Value setter throw.
-                numeric_Current.Value = engineSettingsNew.NomCurrent;
-                numeric_FrequencyMax.Value = engineSettingsNew.NomSpeed;
+				if (isSuccess)
+				{
+                    D_CONTROLS.EnableControls(true, this.groupBoxGeneralSettings.Controls);
+                    btn_SaveSettings.Enabled = 
+                    btn_ReadSettings.Enabled = true;
+                    if (isVersionForDebug)
+                    {
+                        this.arrangeControls_DEBUG();
+                    }
+                    else
+                    {
+                        this.arrangeControls_NORMAL();
+                    }
+                    // MicrostepMode 1 maps to index 0 (full steps) and 9 maps to index 8 (1/256). A
+                    // mode above 9 gives an index past the nine items, which makes the setter throw. A
+                    // mode of 0 gives -1, which clears the selection.
+                    comboBox_Resolution.SelectedIndex = Resolution2SelectedIndex(engineSettingsNew.MicrostepMode);
+                    // Each value must lie within the control's Minimum..Maximum from the designer
+                    // (1..65535 here, 1..1000000 for speeds). A value outside that range makes the
+                    // Value setter throw.
+                    numeric_Current.Value = engineSettingsNew.NomCurrent;
+                    numeric_FrequencyMax.Value = engineSettingsNew.NomSpeed;
 
-                numeric_Acceleration.Value = moveSettingsNew.Accel;
-                numeric_Deceleration.Value = moveSettingsNew.Decel;
-                numeric_FrequencyNom.Value = moveSettingsNew.Speed;
+                    numeric_Acceleration.Value = moveSettingsNew.Accel;
+                    numeric_Deceleration.Value = moveSettingsNew.Decel;
+                    numeric_FrequencyNom.Value = moveSettingsNew.Speed;
 
-                numeric_HomingSpeedFast.Value = homeSettingsNew.FastHome;
-                numeric_HomingSpeedSlow.Value = homeSettingsNew.SlowHome;
-            }
-            bDoNotRunHandler = false;
+                    numeric_HomingSpeedFast.Value = homeSettingsNew.FastHome;
+                    numeric_HomingSpeedSlow.Value = homeSettingsNew.SlowHome;
+                }
+			}
+			finally
+			{
+                bDoNotRunHandler = false;
+			}
 		}
 
 		private void buttonReadSettings_Click(object sender, System.EventArgs e) 
@@ -313,6 +320,8 @@ namespace WattPilot
             controller.setSettings_SyncIn(standaSettings.sync_in_settings);
             controller.setSettings_SyncOut(standaSettings.sync_out_settings);
             controller.setSettings_Uart(standaSettings.uart_settings);
+            // The back copy is updated first, so the selection handler sees no change to send.
+            this.back_EngineSettings = standaSettings.engine_settings;
             comboBox_Resolution.SelectedIndex = Resolution2SelectedIndex(standaSettings.engine_settings.MicrostepMode);
             // When the window is shown, InitGui reads all three groups back so the controls and
             // back copies match the controller.

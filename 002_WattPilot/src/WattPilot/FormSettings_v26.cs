@@ -206,6 +206,7 @@ namespace WattPilot
                 isLoadedIncorrectSettings = true;
             }
             numeric_Frequency.Value = (decimal)controller.GetFrequencyFromSpeed(u.speed);
+            d_Back_Frequency = numeric_Frequency.Value;
             this.u16_Backup_Speed = u.speed;
 
             //acceleration
@@ -348,6 +349,7 @@ namespace WattPilot
                 this.u16_Backup_Speed = newValue;
                 bDoNotRunHandler = true;
                 this.numeric_Frequency.Value = (decimal)(controller.GetFrequencyFromSpeed(newValue));
+                d_Back_Frequency = this.numeric_Frequency.Value;
                 this.controller.SetSpeed(newValue);
                 bDoNotRunHandler = false;
             }

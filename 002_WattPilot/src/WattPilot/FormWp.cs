@@ -2350,7 +2350,9 @@ namespace WattPilot
         private void closeThisWindowToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Close();
-            this.FormMoTex_FormClosed(this, new FormClosedEventArgs(CloseReason.UserClosing));
+            // Close raises FormClosed itself; the call is only for a form that stayed open.
+            if (!this.IsDisposed)
+                this.FormMoTex_FormClosed(this, new FormClosedEventArgs(CloseReason.UserClosing));
         }
 
         private void showDeviceSelectorToolStripMenuItem_Click(object sender, EventArgs e)
