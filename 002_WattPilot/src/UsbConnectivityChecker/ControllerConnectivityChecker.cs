@@ -159,6 +159,10 @@ namespace UsbConnectivityChecker
             Guid ClassGuid = new Guid("4D36E978-E325-11CE-BFC1-08002BE10318");
             UInt32 i = 0;
             IntPtr deviceInfoSet = SetupAPI.SetupDiGetClassDevs(ref ClassGuid, null, IntPtr.Zero, SetupAPI.DIGCF_PRESENT);
+            // The same 512-byte buffer is reused for every device ID and parent ID; it is freed in
+            // the finally block.
+            int bufSize = 512;
+            IntPtr buffer = Marshal.AllocHGlobal(bufSize);
 
             try
             {
@@ -174,6 +178,8 @@ namespace UsbConnectivityChecker
                     // Returns false once index i passes the last device; that is the normal way
                     // out of the loop.
                     keepGoing = SetupAPI.SetupDiEnumDeviceInfo(deviceInfoSet, i, ref devInfoData);
+                    // Advanced here, so a device skipped with continue is not enumerated again.
+                    i++;
 
                     if (!keepGoing)
                     {
@@ -184,10 +190,6 @@ namespace UsbConnectivityChecker
                     }
 
 
-
-                    // The same 512-byte buffer is reused for the device ID and then the parent ID.
-                    int bufSize = 512;
-                    IntPtr buffer = Marshal.AllocHGlobal(bufSize);
 
                     string DeviceID = "";   // Direct coupled to USB
                     string ParentID = "";   // Through H/L
@@ -218,8 +220,6 @@ namespace UsbConnectivityChecker
                         else
                             {
                                 DeviceID = "";
-                                Marshal.FreeHGlobal(buffer);
-                                i++;
                                 continue;
                             }
                         
@@ -244,15 +244,11 @@ namespace UsbConnectivityChecker
                             else
                             {
                                 ParentID = "";
-                                Marshal.FreeHGlobal(buffer);
-                                i++;
                                 continue;
                             }
                         }
                         else
                         {
-                            Marshal.FreeHGlobal(buffer);
-                            i++;
                             continue;
                         }
 
@@ -306,12 +302,11 @@ namespace UsbConnectivityChecker
                             ret.Add(z);
                         }
                     }
-                    Marshal.FreeHGlobal(buffer);
-                    i++;
                 }
             }
             finally
             {
+                Marshal.FreeHGlobal(buffer);
                 SetupAPI.SetupDiDestroyDeviceInfoList(deviceInfoSet);
             }
             
