@@ -40,9 +40,9 @@ namespace setp
             double offset;
             double ratio;
             string[] sInput = new string[] { };
-            if (args == null) { showHelp(); return 2; }
+            if (args == null) { showHelp(); return (int)RET_CODES.NotEnoughArgs; }
             // Two arguments are the minimum even with -f: the percentage plus the flag.
-            if (args.Count() < 2) { showHelp(); return 2; }
+            if (args.Count() < 2) { showHelp(); return (int)RET_CODES.NotEnoughArgs; }
             
             // The flags are parsed first so -f is known before deciding where port and offset come
             // from.
@@ -52,10 +52,10 @@ namespace setp
             if (bLookFile) //reading parameters from file
             {
                 // Any read failure, including a missing file, ends with code 7.
-                try{sInput = File.ReadAllLines(iniPath);}catch{ write("Error: " + RET_CODES.FileFault.ToString()); wfe(); return 7;}
+                try{sInput = File.ReadAllLines(iniPath);}catch{ write("Error: " + RET_CODES.FileFault.ToString()); waitForEnter(); return (int)RET_CODES.FileFault;}
                 // Line 1 must be the port and line 2 the offset. Any further lines are treated
                 // only as flags.
-                if (sInput.Count() < 2) { write("Error: "+RET_CODES.FileContentsFault.ToString()); wfe(); return 8; }
+                if (sInput.Count() < 2) { write("Error: "+RET_CODES.FileContentsFault.ToString()); waitForEnter(); return (int)RET_CODES.FileContentsFault; }
                 // Flags from file lines 3 and later are added on top of the command-line flags.
                 // Flags are only ever set, never cleared, so a flag in either place applies.
                 parseArgs(sInput);
@@ -66,7 +66,7 @@ namespace setp
             }
             else //reading params from cmd arguments
             {
-                if(args.Count() < 3) { Console.WriteLine("Error: "+ RET_CODES.NotEnoughArgs.ToString()); return 2;}
+                if(args.Count() < 3) { Console.WriteLine("Error: "+ RET_CODES.NotEnoughArgs.ToString()); return (int)RET_CODES.NotEnoughArgs;}
                 eas.sPort = args[0];
                 eas.sOffset = args[1];
                 eas.sPercentage = args[2];
@@ -84,15 +84,15 @@ namespace setp
                 offset = Double.Parse(eas.sOffset, System.Globalization.CultureInfo.InvariantCulture);
                 write("offset:\t" + offset.ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
-            catch { write("Error: " + RET_CODES.InvalidOffset.ToString()); wfe(); return 3; }
+            catch { write("Error: " + RET_CODES.InvalidOffset.ToString()); waitForEnter(); return (int)RET_CODES.InvalidOffset; }
 
             try
             {
                 ratio = Double.Parse(eas.sPercentage, System.Globalization.CultureInfo.InvariantCulture);
                 write("ratio:\t" + Math.Round(ratio,1).ToString(System.Globalization.CultureInfo.InvariantCulture));
             }
-            catch { write("Error: " + RET_CODES.InvalidPercent.ToString()); wfe(); return 4; }
-            if (ratio < 0 || ratio>100) { write("Error: " + RET_CODES.InvalidPercent.ToString()); wfe(); return 4; }
+            catch { write("Error: " + RET_CODES.InvalidPercent.ToString()); waitForEnter(); return (int)RET_CODES.InvalidPercent; }
+            if (ratio < 0 || ratio>100) { write("Error: " + RET_CODES.InvalidPercent.ToString()); waitForEnter(); return (int)RET_CODES.InvalidPercent; }
             // Converts percent to a 0..1 fraction. The range check above keeps Sqrt and Acos in
             // their valid domain.
             ratio /= 100;
@@ -106,22 +106,22 @@ namespace setp
             //connect to controller.
             write("");
             controller = new UscController(sPort, "5ATTXXXD");
-            try { if (!controller.Connect()) { write("Error: " + RET_CODES.CannotConnect.ToString()); wfe(); return 5; } }
-            catch { write("Error: " + RET_CODES.CannotConnect.ToString()); wfe(); return 5; }
+            try { if (!controller.Connect()) { write("Error: " + RET_CODES.CannotConnect.ToString()); waitForEnter(); return (int)RET_CODES.CannotConnect; } }
+            catch { write("Error: " + RET_CODES.CannotConnect.ToString()); waitForEnter(); return (int)RET_CODES.CannotConnect; }
 
             //check if device is busy
-            if (controller.settings_Hw.statusWp.runState != 0)
+            if (controller.settings_Hw.statusWp.runState != UscController.RUN_STATES.STOP)
             {
                 // With -nostop, a moving motor is left alone and nothing is set.
-                if (bNoStop) { write("Error: " + RET_CODES.IsRunning.ToString()); wfe(); return 6; }
+                if (bNoStop) { write("Error: " + RET_CODES.IsRunning.ToString()); waitForEnter(); return (int)RET_CODES.IsRunning; }
                 write("currently running, stopping..");
                 controller.Stop();
                 // Polls every 30 ms until the controller reports runState 0. There is no timeout,
                 // so a failed status download is the only other way out, and it returns code 1.
-                while (controller.settings_Hw.statusWp.runState != 0)
+                while (controller.settings_Hw.statusWp.runState != UscController.RUN_STATES.STOP)
                 {
                     Thread.Sleep(30);
-                    if (!controller.Download_O_Status()) { write("Error: " + RET_CODES.Unknown.ToString()); wfe(); return 1; }
+                    if (!controller.Download_O_Status()) { write("Error: " + RET_CODES.Unknown.ToString()); waitForEnter(); return (int)RET_CODES.Unknown; }
                 }
                 write("stopped.");
             }
@@ -133,10 +133,10 @@ namespace setp
                 controller.GotoZeroPosition();
                 // Homing must finish before the absolute move, because the move target is measured
                 // from the home position.
-                while (controller.settings_Hw.statusWp.runState != 0)
+                while (controller.settings_Hw.statusWp.runState != UscController.RUN_STATES.STOP)
                 {
                     Thread.Sleep(30);
-                    if (!controller.Download_O_Status()) { write("Error: " + RET_CODES.Unknown.ToString()); wfe(); return 1; }
+                    if (!controller.Download_O_Status()) { write("Error: " + RET_CODES.Unknown.ToString()); waitForEnter(); return (int)RET_CODES.Unknown; }
                 }
             }
 
@@ -150,11 +150,11 @@ namespace setp
 
                 // With -nowait, the tool returns as soon as the move is issued, without polling or
                 // calling Disconnect.
-                if (bNoWait) { write("Done: " + RET_CODES.Ok.ToString()); wfe(); return 0; }
-                while (controller.settings_Hw.statusWp.runState != 0)
+                if (bNoWait) { write("Done: " + RET_CODES.Ok.ToString()); waitForEnter(); return (int)RET_CODES.Ok; }
+                while (controller.settings_Hw.statusWp.runState != UscController.RUN_STATES.STOP)
                 {
                     Thread.Sleep(30);
-                    if (!controller.Download_O_Status()) { write("Error: " + RET_CODES.Unknown.ToString()); wfe(); return 1; }
+                    if (!controller.Download_O_Status()) { write("Error: " + RET_CODES.Unknown.ToString()); waitForEnter(); return (int)RET_CODES.Unknown; }
                 }
 
                 // A disconnect failure is ignored so that a completed move still reports success.
@@ -166,9 +166,9 @@ namespace setp
                 // value.
                 write("Done: "+ Math.Round(GetRatioFromStepPosition(controller.settings_Hw.statusWp.stepPosition, true)*100,1) + "%");
             }
-            catch (Exception){write("Error: " + RET_CODES.Unknown.ToString()); wfe(); return 1;}
+            catch (Exception){write("Error: " + RET_CODES.Unknown.ToString()); waitForEnter(); return (int)RET_CODES.Unknown;}
             
-            wfe();return 0;
+            waitForEnter();return (int)RET_CODES.Ok;
         }
 
         #region console application functions
@@ -185,7 +185,7 @@ namespace setp
                 else if (s == "-h" || s == "-help" || s == "-?") { bShowHelp = true; }
             }
         }
-        static void wfe() //function wait for enter key
+        static void waitForEnter()
         {
             // -e skips this pause so scripts are not blocked on a key press.
             if (!bNoWaitForEnter) { Console.WriteLine("\r\npress \"enter\" to exit.."); Console.ReadLine(); }
@@ -223,8 +223,7 @@ namespace setp
             // Steps = (degrees - offset) * StepsPerUnit * resolution, rounded to the nearest step.
             // For example, 22.5 with offset -24.2115385 and resolution 1 gives 46.7115385 *
             // 43.3333 = 2024.17, so 2024.
-            double returnPos = degrees * settings_Sw.StepsPerUnit * (byte)controller.settings_Hw.mainSett.resolution;
-            return (int)Math.Round(returnPos, 0);
+            return (int)Math.Round(degrees * settings_Sw.StepsPerUnit * (byte)controller.settings_Hw.mainSett.resolution, 0);
         }
         static double GetDegreesFromStepPosition(int StepPosition, bool includeOffset)
         {
@@ -240,8 +239,7 @@ namespace setp
             // Inverse of GetRatioFromAngle, giving the half-angle in degrees. For example, ratio
             // 0.5 gives acos(0.7071) = pi/4, which is 45 degrees, halved to 22.5. Ratio 1 gives 0
             // and ratio 0 gives 45.
-            double returnAngle = Math.Acos(Math.Sqrt(ratio)) * 180.0 / (2.0 * Math.PI);
-            return returnAngle;
+            return Math.Acos(Math.Sqrt(ratio)) * 180.0 / (2.0 * Math.PI);
         }
         #endregion
 
@@ -330,7 +328,7 @@ Additional parameters:
 ");
             // Help always waits for Enter, even if -e was parsed.
             bNoWaitForEnter = false;
-            wfe();
+            waitForEnter();
         }
         static Settings_Sw defaultIniSettings()
         {
