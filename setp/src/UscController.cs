@@ -13,24 +13,24 @@ public class UscController
 		serialNumber = SerialNumber;
 		if (serialNumber.StartsWith("1MOT") || serialNumber.StartsWith("24ST"))
 		{
-			hardwareVersion = UscController.HARDWARE_VERSIONS.v24;
+			hardwareVersion = HARDWARE_VERSIONS.v24;
 			isMoTex = true;
 		}
 		else if (serialNumber.StartsWith("4ATT"))
 		{
-			hardwareVersion = UscController.HARDWARE_VERSIONS.v21;
+			hardwareVersion = HARDWARE_VERSIONS.v21;
 		}
 		else if (serialNumber.StartsWith("5ATT"))
 		{
-			hardwareVersion = UscController.HARDWARE_VERSIONS.v22;
+			hardwareVersion = HARDWARE_VERSIONS.v22;
 		}
 		else if (serialNumber.StartsWith("6ATT"))
 		{
-			hardwareVersion = UscController.HARDWARE_VERSIONS.v26;
+			hardwareVersion = HARDWARE_VERSIONS.v26;
 		}
 		else
 		{
-			hardwareVersion = UscController.HARDWARE_VERSIONS.Unknown_Or_RS232;
+			hardwareVersion = HARDWARE_VERSIONS.Unknown_Or_RS232;
 		}
 		logger.Path = D_FUNCTIONS_Console.D_APPINFO.GetAllUsersAppDataPath + "\\Logs\\";
 		if (SerialNumber.Length > 0)
@@ -56,7 +56,7 @@ public class UscController
 
 	public bool GetADC(ref double a1, ref double a2, ref double a3, ref double a4)
 	{
-		string response = ExecuteCmd("+FLB 9\r", UscController.CMD_TYPES.WaitForResponse);
+		string response = ExecuteCmd("+FLB 9\r", CMD_TYPES.WaitForResponse);
 		string[] values = response.Split(';');
 		a1 = 7.629510948348211e-05 * int.Parse(values[0], NumberStyles.AllowHexSpecifier);
 		a2 = 7.629510948348211e-05 * int.Parse(values[1], NumberStyles.AllowHexSpecifier);
@@ -198,7 +198,7 @@ public class UscController
 		}
 	}
 
-	private string ExecuteCmd(string cmd, UscController.CMD_TYPES cmdType)
+	private string ExecuteCmd(string cmd, CMD_TYPES cmdType)
 	{
 		if (!isMoTex)
 		{
@@ -210,7 +210,7 @@ public class UscController
 				debugStruct.previousCmdType = cmdType;
 				return "";
 			}
-			if (cmdType == UscController.CMD_TYPES.ReadBuffer)
+			if (cmdType == CMD_TYPES.ReadBuffer)
 			{
 				try
 				{
@@ -225,7 +225,7 @@ public class UscController
 					response = "Error #2 in ExecuteCmd (cannot read)";
 				}
 			}
-			else if (cmdType == UscController.CMD_TYPES.WaitForResponse)
+			else if (cmdType == CMD_TYPES.WaitForResponse)
 			{
 				while (retries < retryCountOnError)
 				{
@@ -314,7 +314,7 @@ public class UscController
 	{
 		try
 		{
-			string response = ExecuteCmd("v\r", UscController.CMD_TYPES.WaitForResponse);
+			string response = ExecuteCmd("v\r", CMD_TYPES.WaitForResponse);
 			byte version = Convert.ToByte(response);
 			settings_Hw.FirmwareVersion = version;
 			return true;
@@ -325,9 +325,9 @@ public class UscController
 		}
 	}
 
-	public UscController.UscParameters_Main ParseParameters(string response)
+	public UscParameters_Main ParseParameters(string response)
 	{
-		UscController.UscParameters_Main parameters = default(UscController.UscParameters_Main);
+		UscParameters_Main parameters = default(UscParameters_Main);
 		string[] values = response.Split(';');
 		parameters.accel = Convert.ToByte(values[2]);
 		parameters.countStepsT = D_FUNCTIONS_Console.D_Conversion.CharToBool(values[15]);
@@ -353,19 +353,19 @@ public class UscController
 		switch (Convert.ToChar(values[8]))
 		{
 			case '1':
-				parameters.resolution = UscController.RESOLUTIONS.FULL;
+				parameters.resolution = RESOLUTIONS.FULL;
 				break;
 			case '2':
-				parameters.resolution = UscController.RESOLUTIONS.HALF;
+				parameters.resolution = RESOLUTIONS.HALF;
 				break;
 			case '4':
-				parameters.resolution = UscController.RESOLUTIONS.QUARTER;
+				parameters.resolution = RESOLUTIONS.QUARTER;
 				break;
 			case '8':
-				parameters.resolution = UscController.RESOLUTIONS.EIGHT;
+				parameters.resolution = RESOLUTIONS.EIGHT;
 				break;
 			case '6':
-				parameters.resolution = UscController.RESOLUTIONS.SIXTEEN;
+				parameters.resolution = RESOLUTIONS.SIXTEEN;
 				break;
 			default:
 				throw new Exception("Parameter not correct!");
@@ -373,7 +373,7 @@ public class UscController
 		return parameters;
 	}
 
-	public void MoveInJoggingMode(UscController.DIRECTIONS dir)
+	public void MoveInJoggingMode(DIRECTIONS dir)
 	{
 		if (!isMoTex)
 		{
@@ -384,11 +384,11 @@ public class UscController
 		}
 		else if (settings_Hw.FirmwareVersion == 11)
 		{
-			ExecuteCmd(string.Format("y " + (byte)dir + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+			ExecuteCmd(string.Format("y " + (byte)dir + "\r"), CMD_TYPES.DoNotWaitResponse);
 		}
 		if (settings_Hw.FirmwareVersion == 12)
 		{
-			ExecuteCmd(string.Format("y " + (byte)dir + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+			ExecuteCmd(string.Format("y " + (byte)dir + "\r"), CMD_TYPES.DoNotWaitResponse);
 			if (!isMoTex)
 			{
 				Thread.Sleep(CONST_SLEEP_AFTER_MOVE_WP);
@@ -397,7 +397,7 @@ public class UscController
 		else if (settings_Hw.FirmwareVersion >= 13)
 		{
 			int target;
-			if (dir == UscController.DIRECTIONS.CW)
+			if (dir == DIRECTIONS.CW)
 			{
 				target = 1073741823;
 			}
@@ -405,7 +405,7 @@ public class UscController
 			{
 				target = -1073741824;
 			}
-			ExecuteCmd(string.Format("y " + target + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+			ExecuteCmd(string.Format("y " + target + "\r"), CMD_TYPES.DoNotWaitResponse);
 			if (!isMoTex)
 			{
 				Thread.Sleep(CONST_SLEEP_AFTER_MOVE_WP);
@@ -420,7 +420,7 @@ public class UscController
 		{
 			return;
 		}
-		ExecuteCmd(string.Format("y " + absoluteSteps + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("y " + absoluteSteps + "\r"), CMD_TYPES.DoNotWaitResponse);
 		if (!isMoTex)
 		{
 			Thread.Sleep(CONST_SLEEP_AFTER_MOVE_WP);
@@ -439,7 +439,7 @@ public class UscController
 			throw new Exception(string.Concat("Position ", pos, " is too low! Valid range: ", int.MinValue.ToString(), "..", int.MaxValue.ToString(), " steps."));
 		}
 		sp.ReadTimeout = SpReadTimeout_long;
-		ExecuteCmd(string.Format("g {0}\r", pos), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("g {0}\r", pos), CMD_TYPES.DoNotWaitResponse);
 		if (isMoTex)
 		{
 			Thread.Sleep(10);
@@ -452,14 +452,14 @@ public class UscController
 		if (allowLockingMove)
 		{
 			sp.ReadTimeout = SpReadTimeout_long;
-			UscController.AttDeviceStatus status = ParseCoordinatesAndRunningStatus(ExecuteCmd("o\r", UscController.CMD_TYPES.WaitForResponse));
+			AttDeviceStatus status = ParseCoordinatesAndRunningStatus(ExecuteCmd("o\r", CMD_TYPES.WaitForResponse));
 			while (status.isRunning && allowLockingMove)
 			{
 				Thread.Sleep(401);
 				sp.ReadTimeout = SpReadTimeout_fast;
 				try
 				{
-					status = ParseCoordinatesAndRunningStatus(ExecuteCmd("o\r", UscController.CMD_TYPES.WaitForResponse));
+					status = ParseCoordinatesAndRunningStatus(ExecuteCmd("o\r", CMD_TYPES.WaitForResponse));
 				}
 				catch
 				{
@@ -481,7 +481,7 @@ public class UscController
 		{
 			throw new Exception(string.Concat("Relative move ", pos, " is too low! Valid range: ", int.MinValue.ToString(), "..", int.MaxValue.ToString(), " steps."));
 		}
-		ExecuteCmd(string.Format("m {0}\r", pos), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("m {0}\r", pos), CMD_TYPES.DoNotWaitResponse);
 		if (isMoTex)
 		{
 			Thread.Sleep(10);
@@ -493,7 +493,7 @@ public class UscController
 		Download_O_Status();
 		if (allowLockingMove)
 		{
-			UscController.AttDeviceStatus status = default(UscController.AttDeviceStatus);
+			AttDeviceStatus status = default(AttDeviceStatus);
 			status.isRunning = true;
 			status.StepPosition = 0;
 			int errorCount = 0;
@@ -505,7 +505,7 @@ public class UscController
 				{
 					try
 					{
-						string response = ExecuteCmd("o\r", UscController.CMD_TYPES.WaitForResponse);
+						string response = ExecuteCmd("o\r", CMD_TYPES.WaitForResponse);
 						status = ParseCoordinatesAndRunningStatus(response);
 						break;
 					}
@@ -526,7 +526,7 @@ public class UscController
 	{
 		try
 		{
-			UscController.UscParameters_Main parameters = ParseParameters(ExecuteCmd("pc\r", UscController.CMD_TYPES.WaitForResponse));
+			UscParameters_Main parameters = ParseParameters(ExecuteCmd("pc\r", CMD_TYPES.WaitForResponse));
 			settings_Hw.mainSett = parameters;
 			return true;
 		}
@@ -539,7 +539,7 @@ public class UscController
 
 	public double GetFrequencyFromSpeed(ushort speed)
 	{
-		if (hardwareVersion != UscController.HARDWARE_VERSIONS.v24)
+		if (hardwareVersion != HARDWARE_VERSIONS.v24)
 		{
 			return 1d / ((65535 - speed) / 8000000d);
 		}
@@ -549,7 +549,7 @@ public class UscController
 	public ushort GetSpeedFromFrequency(double f)
 	{
 		double speed;
-		if (hardwareVersion != UscController.HARDWARE_VERSIONS.v24)
+		if (hardwareVersion != HARDWARE_VERSIONS.v24)
 		{
 			speed = 65535d - 8000000d / f;
 		}
@@ -566,7 +566,7 @@ public class UscController
 
 	public void SetHome()
 	{
-		ExecuteCmd("h\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("h\r", CMD_TYPES.DoNotWaitResponse);
 		if (!isMoTex)
 		{
 			Thread.Sleep(2);
@@ -576,48 +576,48 @@ public class UscController
 
 	public void SetSpeed(ushort param)
 	{
-		ExecuteCmd(string.Format("s {0}\r", param), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("s {0}\r", param), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetAcceleration(byte param)
 	{
-		ExecuteCmd(string.Format("a {0}\r", param), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("a {0}\r", param), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetDeceleration(byte param)
 	{
-		ExecuteCmd(string.Format("d {0}\r", param), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("d {0}\r", param), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetStandbyPower(byte param)
 	{
-		ExecuteCmd(string.Format("ws {0}\r", param), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("ws {0}\r", param), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetMotionPower(byte param)
 	{
-		ExecuteCmd(string.Format("wm {0}\r", param), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("wm {0}\r", param), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetTtlPower(byte param)
 	{
-		ExecuteCmd(string.Format("wt {0}\r", param), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("wt {0}\r", param), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void Stop()
 	{
-		ExecuteCmd("stop\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("stop\r", CMD_TYPES.DoNotWaitResponse);
 	}
 
 	public void WaitTillStops()
 	{
-		UscController.AttDeviceStatus status = default(UscController.AttDeviceStatus);
+		AttDeviceStatus status = default(AttDeviceStatus);
 		if (allowLockingMove)
 		{
 			status.isRunning = true;
@@ -628,7 +628,7 @@ public class UscController
 				string response;
 				try
 				{
-					response = ExecuteCmd("o\r", UscController.CMD_TYPES.WaitForResponse);
+					response = ExecuteCmd("o\r", CMD_TYPES.WaitForResponse);
 				}
 				catch
 				{
@@ -648,24 +648,24 @@ public class UscController
 
 	public void SetStepPosition(int stepPosition)
 	{
-		ExecuteCmd("i " + stepPosition + "\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("i " + stepPosition + "\r", CMD_TYPES.DoNotWaitResponse);
 		Download_O_Status();
 	}
 
 	public void Break()
 	{
-		ExecuteCmd("b\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("b\r", CMD_TYPES.DoNotWaitResponse);
 	}
 
 	public void SetSettings_Lp_LimitSoftwarePositiveValue(int positiveValue)
 	{
-		ExecuteCmd("Lp " + positiveValue.ToString() + "\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("Lp " + positiveValue.ToString() + "\r", CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pl_LimitSwitchSettings();
 	}
 
 	public void SetSettings_Ln_LimitSoftwareNegativeValue(int negativeValue)
 	{
-		ExecuteCmd("Ln " + negativeValue.ToString() + "\r", UscController.CMD_TYPES.WaitForResponse);
+		ExecuteCmd("Ln " + negativeValue.ToString() + "\r", CMD_TYPES.WaitForResponse);
 		DownloadSettings_pl_LimitSwitchSettings();
 	}
 
@@ -673,28 +673,28 @@ public class UscController
 	{
 		if (Download_y_Status())
 		{
-			ExecuteCmd("sf " + constantNum.ToString() + " " + value.ToString() + "\r", UscController.CMD_TYPES.DoNotWaitResponse);
+			ExecuteCmd("sf " + constantNum.ToString() + " " + value.ToString() + "\r", CMD_TYPES.DoNotWaitResponse);
 			return true;
 		}
 		return false;
 	}
 
-	public void SetSettings_H1_HomingDirAndOffset(UscController.UscParameters_Homing parameters)
+	public void SetSettings_H1_HomingDirAndOffset(UscParameters_Homing parameters)
 	{
-		ExecuteCmd("H1 " + ((byte)parameters.bHoming_HomingDirection).ToString() + ";" + parameters.lHoming_OffsetValue.ToString() + "\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("H1 " + ((byte)parameters.bHoming_HomingDirection).ToString() + ";" + parameters.lHoming_OffsetValue.ToString() + "\r", CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_ph_HomingSettings();
 	}
 
 	public void SetSettings_H2_HomeToValue(int steps)
 	{
-		ExecuteCmd("H2 " + steps.ToString() + "\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("H2 " + steps.ToString() + "\r", CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_ph_HomingSettings();
 	}
 
 	public bool ResetDevice(bool waitForRespond)
 	{
 		int attemptsLeft = 1000;
-		ExecuteCmd("j\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("j\r", CMD_TYPES.DoNotWaitResponse);
 		if (waitForRespond)
 		{
 			if (settings_Hw.FirmwareVersion >= 11)
@@ -720,11 +720,11 @@ public class UscController
 	{
 		if (isMoTex)
 		{
-			ExecuteCmd("zp\r", UscController.CMD_TYPES.WaitForResponse);
+			ExecuteCmd("zp\r", CMD_TYPES.WaitForResponse);
 		}
 		else
 		{
-			ExecuteCmd("zp\r", UscController.CMD_TYPES.DoNotWaitResponse);
+			ExecuteCmd("zp\r", CMD_TYPES.DoNotWaitResponse);
 			Thread.Sleep(CONST_SLEEP_AFTER_MOVE_WP);
 		}
 		Download_O_Status();
@@ -732,31 +732,31 @@ public class UscController
 
 	public void SetDirT(string param)
 	{
-		ExecuteCmd(string.Format("dir " + param + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("dir " + param + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetEnT(string param)
 	{
-		ExecuteCmd(string.Format("ent " + param + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("ent " + param + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetEnU(bool isMotorEnabled)
 	{
-		ExecuteCmd(string.Format("en " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(isMotorEnabled) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("en " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(isMotorEnabled) + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void ClearError()
 	{
-		ExecuteCmd("u\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("u\r", CMD_TYPES.DoNotWaitResponse);
 		Download_O_Status();
 	}
 
 	public void SendString(string str)
 	{
-		ExecuteCmd(str + "\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(str + "\r", CMD_TYPES.DoNotWaitResponse);
 	}
 
 	public bool DownloadSettings_ph_HomingSettings()
@@ -765,15 +765,15 @@ public class UscController
 		{
 			return true;
 		}
-		UscController.UscParameters_Homing parameters = default(UscController.UscParameters_Homing);
+		UscParameters_Homing parameters = default(UscParameters_Homing);
 		string response = "";
 		try
 		{
-			response = ExecuteCmd("ph\r", UscController.CMD_TYPES.WaitForResponse);
+			response = ExecuteCmd("ph\r", CMD_TYPES.WaitForResponse);
 			if (response.Contains(";"))
 			{
 				string[] values = response.Split(';');
-				parameters.bHoming_HomingDirection = (UscController.DIRECTIONS)Convert.ToByte(values[0]);
+				parameters.bHoming_HomingDirection = (DIRECTIONS)Convert.ToByte(values[0]);
 				parameters.lHoming_OffsetValue = Convert.ToInt32(values[1]);
 				parameters.lHoming_Value = Convert.ToInt32(values[2]);
 				settings_Hw.homingSett = parameters;
@@ -795,11 +795,11 @@ public class UscController
 		{
 			return true;
 		}
-		UscController.UscParameters_LimitSwitches parameters = default(UscController.UscParameters_LimitSwitches);
+		UscParameters_LimitSwitches parameters = default(UscParameters_LimitSwitches);
 		string response = "";
 		try
 		{
-			response = ExecuteCmd("pl\r", UscController.CMD_TYPES.WaitForResponse);
+			response = ExecuteCmd("pl\r", CMD_TYPES.WaitForResponse);
 			if (response.Contains(";"))
 			{
 				string[] values = response.Split(';');
@@ -824,7 +824,7 @@ public class UscController
 		return false;
 	}
 
-	public void SetSettings_k1_LimitSwitchSettings(UscController.UscParameters_LimitSwitches parameters)
+	public void SetSettings_k1_LimitSwitchSettings(UscParameters_LimitSwitches parameters)
 	{
 		char[] settings = new char[16];
 		for (int i = 1; i < 17; i += 2)
@@ -839,85 +839,85 @@ public class UscController
 		settings[10] = D_FUNCTIONS_Console.D_Conversion.BoolToChar(parameters.bLimit_AllowMotionAboveSoftwareLimitLimitPos);
 		settings[12] = D_FUNCTIONS_Console.D_Conversion.BoolToChar(parameters.bLimit_NegativeSwActiveLevel);
 		settings[14] = D_FUNCTIONS_Console.D_Conversion.BoolToChar(parameters.bLimit_PositiveSwActiveLevel);
-		ExecuteCmd("k1 " + new string(settings) + "\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("k1 " + new string(settings) + "\r", CMD_TYPES.DoNotWaitResponse);
 	}
 
-	public void SetSettings_r_Resolution(UscController.RESOLUTIONS r)
+	public void SetSettings_r_Resolution(RESOLUTIONS r)
 	{
 		byte resolution = 2;
 		switch (r)
 		{
-			case UscController.RESOLUTIONS.FULL:
+			case RESOLUTIONS.FULL:
 				resolution = 1;
 				break;
-			case UscController.RESOLUTIONS.HALF:
+			case RESOLUTIONS.HALF:
 				resolution = 2;
 				break;
-			case UscController.RESOLUTIONS.QUARTER:
+			case RESOLUTIONS.QUARTER:
 				resolution = 4;
 				break;
-			case UscController.RESOLUTIONS.EIGHT:
+			case RESOLUTIONS.EIGHT:
 				resolution = 8;
 				break;
-			case UscController.RESOLUTIONS.SIXTEEN:
+			case RESOLUTIONS.SIXTEEN:
 				resolution = 6;
 				break;
 		}
-		ExecuteCmd(string.Format("r " + resolution + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("r " + resolution + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetCountStepsT(string param)
 	{
-		ExecuteCmd(string.Format("cst " + param + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("cst " + param + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetZpReportU(bool param)
 	{
-		ExecuteCmd(string.Format("zr " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("zr " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetZpReportT(bool param)
 	{
-		ExecuteCmd(string.Format("zrt " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("zrt " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetZpResetT(string param)
 	{
-		ExecuteCmd(string.Format("zst " + param + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("zst " + param + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetZpResetU(bool param)
 	{
-		ExecuteCmd(string.Format("zs " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("zs " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetZpBreakU(bool param)
 	{
-		ExecuteCmd(string.Format("zb " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("zb " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetZpBreakT(bool param)
 	{
-		ExecuteCmd(string.Format("zbt " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("zbt " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SetSleep(bool param)
 	{
-		ExecuteCmd(string.Format("sl " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("sl " + D_FUNCTIONS_Console.D_Conversion.BoolToChar(param) + "\r"), CMD_TYPES.DoNotWaitResponse);
 		DownloadSettings_pc_UscParameters_Main();
 	}
 
 	public void SaveSettings()
 	{
-		ExecuteCmd("ss\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("ss\r", CMD_TYPES.DoNotWaitResponse);
 		if (!isMoTex)
 		{
 			Thread.Sleep(CONST_SLEEP_AFTER_MOVE_WP);
@@ -927,7 +927,7 @@ public class UscController
 
 	public void SavePosition()
 	{
-		ExecuteCmd("so\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("so\r", CMD_TYPES.DoNotWaitResponse);
 		if (!isMoTex)
 		{
 			Thread.Sleep(5);
@@ -937,12 +937,12 @@ public class UscController
 
 	public void FwUpgrade()
 	{
-		ExecuteCmd("fw u\r", UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd("fw u\r", CMD_TYPES.DoNotWaitResponse);
 	}
 
 	public bool Download_n_Name()
 	{
-		string response = ExecuteCmd("n\r", UscController.CMD_TYPES.WaitForResponse);
+		string response = ExecuteCmd("n\r", CMD_TYPES.WaitForResponse);
 		if (response.Length > 20)
 		{
 			response = response.Remove(20);
@@ -977,7 +977,7 @@ public class UscController
 		}
 		if (Download_y_Status())
 		{
-			ExecuteCmd(string.Format("sw " + name_16_chars + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+			ExecuteCmd(string.Format("sw " + name_16_chars + "\r"), CMD_TYPES.DoNotWaitResponse);
 			return true;
 		}
 		return false;
@@ -985,11 +985,11 @@ public class UscController
 
 	public bool Download_pw_SerialNumber()
 	{
-		if (!isMoTex && hardwareVersion != UscController.HARDWARE_VERSIONS.v26)
+		if (!isMoTex && hardwareVersion != HARDWARE_VERSIONS.v26)
 		{
 			return false;
 		}
-		string response = ExecuteCmd("pw\r", UscController.CMD_TYPES.WaitForResponse);
+		string response = ExecuteCmd("pw\r", CMD_TYPES.WaitForResponse);
 		if (response.Length > 16)
 		{
 			response = response.Remove(16);
@@ -1013,14 +1013,14 @@ public class UscController
 		{
 			name_20_chars = name_20_chars.PadRight(20, ' ');
 		}
-		ExecuteCmd(string.Format("sn " + name_20_chars + "\r"), UscController.CMD_TYPES.DoNotWaitResponse);
+		ExecuteCmd(string.Format("sn " + name_20_chars + "\r"), CMD_TYPES.DoNotWaitResponse);
 		Download_n_Name();
 	}
 
 	public int GetPwmFromCurrent(double Current_0mA_2000mA, bool fitRange)
 	{
 		double pwm;
-		if (hardwareVersion == UscController.HARDWARE_VERSIONS.v24 || hardwareVersion == UscController.HARDWARE_VERSIONS.v26)
+		if (hardwareVersion == HARDWARE_VERSIONS.v24 || hardwareVersion == HARDWARE_VERSIONS.v26)
 		{
 			if (fitRange)
 			{
@@ -1053,7 +1053,7 @@ public class UscController
 
 	public double GetCurrentFromPwm(int Pwm_0_255, bool fitRange)
 	{
-		if (hardwareVersion == UscController.HARDWARE_VERSIONS.v24 || hardwareVersion == UscController.HARDWARE_VERSIONS.v26)
+		if (hardwareVersion == HARDWARE_VERSIONS.v24 || hardwareVersion == HARDWARE_VERSIONS.v26)
 		{
 			if (fitRange)
 			{
@@ -1074,11 +1074,11 @@ public class UscController
 		{
 			return true;
 		}
-		UscController.UscParameters_CalibrationValues constants = default(UscController.UscParameters_CalibrationValues);
+		UscParameters_CalibrationValues constants = default(UscParameters_CalibrationValues);
 		string response = "";
 		try
 		{
-			response = ExecuteCmd("pf\r", UscController.CMD_TYPES.WaitForResponse);
+			response = ExecuteCmd("pf\r", CMD_TYPES.WaitForResponse);
 			if (response.Contains(";"))
 			{
 				string[] values = response.Split(';');
@@ -1103,14 +1103,14 @@ public class UscController
 
 	public bool Download_O_Status()
 	{
-		UscController.DeviceStatus_Be statusBe;
-		UscController.DeviceStatus_Wp statusWp;
+		DeviceStatus_Be statusBe;
+		DeviceStatus_Wp statusWp;
 		string response = "";
 		try
 		{
 			if (isMoTex)
 			{
-				response = ExecuteCmd("O\r", UscController.CMD_TYPES.WaitForResponse);
+				response = ExecuteCmd("O\r", CMD_TYPES.WaitForResponse);
 				if (parse_status(response, out statusBe))
 				{
 					settings_Hw.statusBe = statusBe;
@@ -1118,7 +1118,7 @@ public class UscController
 				}
 				return false;
 			}
-			response = ExecuteCmd("o\r", UscController.CMD_TYPES.WaitForResponse);
+			response = ExecuteCmd("o\r", CMD_TYPES.WaitForResponse);
 			if (parse_status_wp(response, out statusWp))
 			{
 				settings_Hw.statusWp = statusWp;
@@ -1133,7 +1133,7 @@ public class UscController
 		}
 	}
 
-	private bool parse_status(string response, out UscController.DeviceStatus_Be status)
+	private bool parse_status(string response, out DeviceStatus_Be status)
 	{
 		if (!isMoTex)
 		{
@@ -1144,42 +1144,42 @@ public class UscController
 			if (response.Contains(";"))
 			{
 				string[] values = response.Split(';');
-				status.runState = (UscController.RUN_STATES)Convert.ToByte(values[0]);
+				status.runState = (RUN_STATES)Convert.ToByte(values[0]);
 				status.stepPosition = Convert.ToInt32(values[1]);
 				status.isActiveLimitHwNeg = D_FUNCTIONS_Console.D_Conversion.CharToBool(values[2]);
 				status.isActiveLimitHwPos = D_FUNCTIONS_Console.D_Conversion.CharToBool(values[3]);
 				status.isActiveLimitSwNeg = D_FUNCTIONS_Console.D_Conversion.CharToBool(values[4]);
 				status.isActiveLimitSwPos = D_FUNCTIONS_Console.D_Conversion.CharToBool(values[5]);
-				status.homingState = (UscController.HOMING_STATES_v24)Convert.ToByte(values[6]);
-				status.error = (UscController.ERROR_STATES)Convert.ToByte(values[7]);
+				status.homingState = (HOMING_STATES_v24)Convert.ToByte(values[6]);
+				status.error = (ERROR_STATES)Convert.ToByte(values[7]);
 				status.isActiveJogging = D_FUNCTIONS_Console.D_Conversion.CharToBool(values[8]);
 				if (settings_Hw.FirmwareVersion > 10)
 				{
-					status.calibrationState = (UscController.CALIBRATION_STATES)Convert.ToByte(values[9]);
+					status.calibrationState = (CALIBRATION_STATES)Convert.ToByte(values[9]);
 					status.dummy1 = D_FUNCTIONS_Console.D_Conversion.CharToBool(values[10]);
 					status.dummy2 = D_FUNCTIONS_Console.D_Conversion.CharToBool(values[11]);
 					status.dummy3 = D_FUNCTIONS_Console.D_Conversion.CharToBool(values[12]);
 				}
 				else
 				{
-					status.calibrationState = UscController.CALIBRATION_STATES.OK;
+					status.calibrationState = CALIBRATION_STATES.OK;
 					status.dummy1 = status.dummy2 = status.dummy3 = false;
 				}
 				return true;
 			}
 			logger.log("\r\nError! parse_status - no Catch:\r\npassed string was:\r\n" + response + "\r\n", true);
-			status = default(UscController.DeviceStatus_Be);
+			status = default(DeviceStatus_Be);
 			return false;
 		}
 		catch (Exception ex)
 		{
 			logger.log("\r\nError! parse_status:\r\n" + ex.Message + "\r\nReceived string was:\r\n" + response + "\r\n", true);
-			status = default(UscController.DeviceStatus_Be);
+			status = default(DeviceStatus_Be);
 			return false;
 		}
 	}
 
-	private bool parse_status_wp(string response, out UscController.DeviceStatus_Wp status)
+	private bool parse_status_wp(string response, out DeviceStatus_Wp status)
 	{
 		if (isMoTex)
 		{
@@ -1190,32 +1190,32 @@ public class UscController
 			if (response.Contains(";"))
 			{
 				string[] values = response.Split(';');
-				status.runState = (UscController.RUN_STATES)Convert.ToByte(values[0]);
+				status.runState = (RUN_STATES)Convert.ToByte(values[0]);
 				status.stepPosition = Convert.ToInt32(values[1]);
 				return true;
 			}
 			logger.log("\r\nError! parse_status - no Catch:\r\npassed string was:\r\n" + response + "\r\n", true);
-			status = default(UscController.DeviceStatus_Wp);
+			status = default(DeviceStatus_Wp);
 			return false;
 		}
 		catch (Exception ex)
 		{
 			logger.log("\r\nError! parse_status:\r\n" + ex.Message + "\r\nReceived string was:\r\n" + response + "\r\n", true);
-			status = default(UscController.DeviceStatus_Wp);
+			status = default(DeviceStatus_Wp);
 			return false;
 		}
 	}
 
 	public bool Download_y_Status()
 	{
-		UscController.DeviceStatus_Be statusBe;
-		UscController.DeviceStatus_Wp statusWp;
+		DeviceStatus_Be statusBe;
+		DeviceStatus_Wp statusWp;
 		string response = "";
 		try
 		{
 			if (isMoTex)
 			{
-				response = ExecuteCmd("y\r", UscController.CMD_TYPES.WaitForResponse);
+				response = ExecuteCmd("y\r", CMD_TYPES.WaitForResponse);
 				if (parse_status(response, out statusBe))
 				{
 					settings_Hw.statusBe = statusBe;
@@ -1223,9 +1223,9 @@ public class UscController
 				}
 				return false;
 			}
-			ExecuteCmd("y\r", UscController.CMD_TYPES.DoNotWaitResponse);
+			ExecuteCmd("y\r", CMD_TYPES.DoNotWaitResponse);
 			Thread.Sleep(10);
-			response = ExecuteCmd("o\r", UscController.CMD_TYPES.WaitForResponse);
+			response = ExecuteCmd("o\r", CMD_TYPES.WaitForResponse);
 			if (parse_status_wp(response, out statusWp))
 			{
 				settings_Hw.statusWp = statusWp;
@@ -1240,9 +1240,9 @@ public class UscController
 		}
 	}
 
-	public UscController.AttDeviceStatus ParseCoordinatesAndRunningStatus(string response)
+	public AttDeviceStatus ParseCoordinatesAndRunningStatus(string response)
 	{
-		UscController.AttDeviceStatus status = default(UscController.AttDeviceStatus);
+		AttDeviceStatus status = default(AttDeviceStatus);
 		status.isRunning = false;
 		if (response.Contains(";"))
 		{
@@ -1257,26 +1257,26 @@ public class UscController
 	private int Flb(byte Cmd, int Parameter)
 	{
 		int result = 0;
-		switch ((UscController.FlbCmd)Cmd)
+		switch ((FlbCmd)Cmd)
 		{
-			case UscController.FlbCmd.SetAttNumber:
-				ExecuteCmd(string.Format("+FLB {0} {1:X2}\r", (char)Cmd, Parameter), UscController.CMD_TYPES.DoNotWaitResponse);
+			case FlbCmd.SetAttNumber:
+				ExecuteCmd(string.Format("+FLB {0} {1:X2}\r", (char)Cmd, Parameter), CMD_TYPES.DoNotWaitResponse);
 				result = 1;
 				break;
-			case UscController.FlbCmd.SetLedIntensity2:
-				ExecuteCmd(string.Format("+FLB {0} {1:X2}\r", (char)Cmd, Parameter), UscController.CMD_TYPES.DoNotWaitResponse);
+			case FlbCmd.SetLedIntensity2:
+				ExecuteCmd(string.Format("+FLB {0} {1:X2}\r", (char)Cmd, Parameter), CMD_TYPES.DoNotWaitResponse);
 				break;
-			case UscController.FlbCmd.GetLedIntensity2:
-				ExecuteCmd("+FLB " + (char)Cmd + "\r", UscController.CMD_TYPES.DoNotWaitResponse);
+			case FlbCmd.GetLedIntensity2:
+				ExecuteCmd("+FLB " + (char)Cmd + "\r", CMD_TYPES.DoNotWaitResponse);
 				for (int i = 0; i < 6; i++)
 				{
 					result = Convert.ToInt16(sp.ReadByte());
 				}
 				break;
-			case UscController.FlbCmd.SetSwitchState:
-				ExecuteCmd(string.Format("+FLB {0} {1:X2}\r", (char)Cmd, Parameter), UscController.CMD_TYPES.DoNotWaitResponse);
+			case FlbCmd.SetSwitchState:
+				ExecuteCmd(string.Format("+FLB {0} {1:X2}\r", (char)Cmd, Parameter), CMD_TYPES.DoNotWaitResponse);
 				break;
-			case UscController.FlbCmd.Connect:
+			case FlbCmd.Connect:
 				Disconnect();
 				sp.PortName = "COM" + Parameter.ToString();
 				sp.BaudRate = 38400;
@@ -1325,15 +1325,15 @@ public class UscController
 
 	public int retryCountOnError = 3;
 
-	public UscController.DeviceLostEventHandler OnDeviceLost;
+	public DeviceLostEventHandler OnDeviceLost;
 
 	private const int WM_DEVICECHANGE = 537;
 
-	public UscController.Settings_Hw settings_Hw = default(UscController.Settings_Hw);
+	public Settings_Hw settings_Hw = default(Settings_Hw);
 
 	private D_FUNCTIONS_Console.D_LOGGER logger = new D_FUNCTIONS_Console.D_LOGGER();
 
-	public UscController.Properties properties = default(UscController.Properties);
+	public Properties properties = default(Properties);
 
 	private string serialNumber;
 
@@ -1341,15 +1341,15 @@ public class UscController
 
 	private bool isMoTex;
 
-	private UscController.HARDWARE_VERSIONS hardwareVersion;
+	private HARDWARE_VERSIONS hardwareVersion;
 
 	public bool allowLockingMove;
 
 	public bool IsConnected;
 
-	private System.IO.Ports.SerialPort sp = new System.IO.Ports.SerialPort();
+	private SerialPort sp = new SerialPort();
 
-	private UscController.DEBUG_STRUCT debugStruct = default(UscController.DEBUG_STRUCT);
+	private DEBUG_STRUCT debugStruct = default(DEBUG_STRUCT);
 
 	// Nested Types
 	public enum CALIBRATION_CONSTANTS : byte
@@ -1381,7 +1381,7 @@ public class UscController
 	{
 		public string previousCmd;
 
-		public UscController.CMD_TYPES previousCmdType;
+		public CMD_TYPES previousCmdType;
 	}
 
 	public enum DIRECTIONS : byte
@@ -1398,7 +1398,7 @@ public class UscController
 
 	public struct DeviceStatus_Be
 	{
-		public UscController.RUN_STATES runState;
+		public RUN_STATES runState;
 
 		public int stepPosition;
 
@@ -1410,13 +1410,13 @@ public class UscController
 
 		public bool isActiveLimitSwNeg;
 
-		public UscController.HOMING_STATES_v24 homingState;
+		public HOMING_STATES_v24 homingState;
 
-		public UscController.ERROR_STATES error;
+		public ERROR_STATES error;
 
 		public bool isActiveJogging;
 
-		public UscController.CALIBRATION_STATES calibrationState;
+		public CALIBRATION_STATES calibrationState;
 
 		public bool dummy1;
 
@@ -1427,7 +1427,7 @@ public class UscController
 
 	public struct DeviceStatus_Wp
 	{
-		public UscController.RUN_STATES runState;
+		public RUN_STATES runState;
 
 		public int stepPosition;
 	}
@@ -1513,17 +1513,17 @@ public class UscController
 
 		public byte FirmwareVersion;
 
-		public UscController.UscParameters_CalibrationValues calibrationConstants;
+		public UscParameters_CalibrationValues calibrationConstants;
 
-		public UscController.UscParameters_LimitSwitches limitSwSett;
+		public UscParameters_LimitSwitches limitSwSett;
 
-		public UscController.UscParameters_Homing homingSett;
+		public UscParameters_Homing homingSett;
 
-		public UscController.UscParameters_Main mainSett;
+		public UscParameters_Main mainSett;
 
-		public UscController.DeviceStatus_Be statusBe;
+		public DeviceStatus_Be statusBe;
 
-		public UscController.DeviceStatus_Wp statusWp;
+		public DeviceStatus_Wp statusWp;
 	}
 
 	public struct UscParameters_CalibrationValues
@@ -1543,7 +1543,7 @@ public class UscController
 
 	public struct UscParameters_Homing
 	{
-		public UscController.DIRECTIONS bHoming_HomingDirection;
+		public DIRECTIONS bHoming_HomingDirection;
 
 		public int lHoming_OffsetValue;
 
@@ -1587,7 +1587,7 @@ public class UscController
 
 		public byte pwm_ttl;
 
-		public UscController.RESOLUTIONS resolution;
+		public RESOLUTIONS resolution;
 
 		public bool softwareDirT;
 
