@@ -12,7 +12,7 @@ namespace D_FUNCTIONS_Console
     class D_FILESYSTEM
     {
 
-        public static string GetCompactedPathNET_ABSOLETE(string path)
+        public static string GetCompactedPathNET_OBSOLETE(string path)
         {
 
             if (
@@ -79,7 +79,7 @@ namespace D_FUNCTIONS_Console
             return success;
         }
 
-        public static DirectorySecurity AddFullPermissionsToDiriectorySecurity(DirectorySecurity existingRules)
+        public static DirectorySecurity AddUserPermissionsToDirectorySecurity(DirectorySecurity existingRules)
         {
 
             DirectorySecurity returnRulesEnhansed = existingRules;
@@ -162,7 +162,7 @@ namespace D_FUNCTIONS_Console
 
         }
 
-        public static FileSecurity AddFullPermissionsToFileSecurity(FileSecurity existingRules)
+        public static FileSecurity AddUserPermissionsToFileSecurity(FileSecurity existingRules)
         {
 
             FileSecurity returnRulesEnhansed, returnRulesWithoutNew;
@@ -241,12 +241,12 @@ namespace D_FUNCTIONS_Console
         /// </summary>
         /// <param name="fileName"></param>
         /// <param name="data"></param>
-        /// <param name="initFullControll"></param>
-        public static bool SerializeFile(String fileName, object data, bool initFullControll)
+        /// <param name="initPermissions"></param>
+        public static bool SerializeFile(String fileName, object data, bool initPermissions)
         {
-            if (initFullControll)
+            if (initPermissions)
             {
-                return grandPermissionsAndCreateFile(fileName, true) && serializeFile(fileName, data);
+                return grantPermissionsAndCreateFile(fileName, true) && serializeFile(fileName, data);
             }
             else
             {
@@ -256,7 +256,7 @@ namespace D_FUNCTIONS_Console
 
 
 
-        public static bool grandPermissionsAndCreateFile(String fileName, bool enableDeletion)
+        public static bool grantPermissionsAndCreateFile(String fileName, bool enableDeletion)
         {
 
             try
@@ -266,7 +266,7 @@ namespace D_FUNCTIONS_Console
                 {
                     DirectoryInfo infoDir = Directory.CreateDirectory(file.DirectoryName);
                     DirectorySecurity ds = infoDir.GetAccessControl();
-                    DirectorySecurity finalDir = D_FILESYSTEM.AddFullPermissionsToDiriectorySecurity(ds);
+                    DirectorySecurity finalDir = D_FILESYSTEM.AddUserPermissionsToDirectorySecurity(ds);
                     infoDir.SetAccessControl(finalDir);
                 }
                 if (enableDeletion)
@@ -281,7 +281,7 @@ namespace D_FUNCTIONS_Console
 
 
                 FileSecurity fs = File.GetAccessControl(fileName);
-                FileSecurity final = D_FILESYSTEM.AddFullPermissionsToFileSecurity(fs);
+                FileSecurity final = D_FILESYSTEM.AddUserPermissionsToFileSecurity(fs);
                 File.SetAccessControl(fileName, final);
                 return true;
             }
@@ -300,7 +300,7 @@ namespace D_FUNCTIONS_Console
                 System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(path);
 
                 DirectorySecurity ds = di.GetAccessControl();
-                DirectorySecurity final = D_FILESYSTEM.AddFullPermissionsToDiriectorySecurity(ds);
+                DirectorySecurity final = D_FILESYSTEM.AddUserPermissionsToDirectorySecurity(ds);
                 di.SetAccessControl(final);
                 return true;
             }
@@ -343,14 +343,14 @@ namespace D_FUNCTIONS_Console
         /// <param name="fileName"></param>
         /// <param name="type"></param>
         /// <param name="data"></param>
-        /// <param name="rootAtributeString"></param>
+        /// <param name="rootAttributeString"></param>
         /// <returns></returns>
-        public static bool deserializeFile(String fileName, Type type, out Object data, string rootAtributeString)
+        public static bool deserializeFile(String fileName, Type type, out Object data, string rootAttributeString)
         {
             data = null;
             bool success = true;
             System.Xml.Serialization.XmlSerializer reader =
-                     new System.Xml.Serialization.XmlSerializer(type, new XmlRootAttribute(rootAtributeString));
+                     new System.Xml.Serialization.XmlSerializer(type, new XmlRootAttribute(rootAttributeString));
             System.IO.TextReader file;
             try
             {
