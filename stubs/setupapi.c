@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Windows device installer (setupapi.dll, including the CM_ functions it exports),
  * for WattPilot under mono on Linux. Exports the plain entry names mono looks up for the
- * CharSet.Auto imports in 002_WattPilot/src/UsbConnectivityChecker/SetupAPI.cs; strings are UTF-8.
+ * CharSet.Auto imports in WattPilot/src/UsbConnectivityChecker/SetupAPI.cs; strings are UTF-8.
  *
  * Lists the device folder (the current working directory): one Ports-class device per
  * COM<n>.usbid file (one line, the device instance ID, e.g. USB\VID_10C4&PID_EA60\5ATT0001)

@@ -1,6 +1,6 @@
 // Stand-in for System.Management (WMI) for WattPilot under mono on Linux, where the framework's
 // throws NotImplementedException on queries and in ManagementEventWatcher's finalizer.
-// Holds only the members 002_WattPilot calls. ManagementObjectSearcher answers
+// Holds only the members WattPilot calls. ManagementObjectSearcher answers
 // "SELECT * FROM Win32_SerialPort" in root\CIMV2 from the device folder (the current working
 // directory): one port per COM<n>.usbid file (one line, the PNP device ID) whose COM<n> symlink
 // resolves. Other classes give an empty collection; WHERE clauses are not supported.

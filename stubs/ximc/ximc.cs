@@ -1,5 +1,5 @@
 // Stand-in for the motor-controller vendor's .NET wrapper (namespace ximc), written only from the
-// callers in 002_WattPilot (Standa/StandaController.cs, WattPilot/WPController.cs,
+// callers in WattPilot/src (Standa/StandaController.cs, WattPilot/WPController.cs,
 // WattPilot/FormSettings_PowerXp.cs). It behaves like the library with no device attached: the
 // enumeration is empty, open_device fails with -1, every other call does nothing and returns a
 // Result other than Ok, and out-structs are left default (array fields null).
