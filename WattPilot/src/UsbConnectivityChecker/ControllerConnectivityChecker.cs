@@ -314,7 +314,7 @@ namespace UsbConnectivityChecker
             return ret;
         }
 
-        private List<UsbInfo> GetPorts_ABSOLETE(bool silabs, bool standa)
+        private List<UsbInfo> GetPorts_OBSOLETE(bool silabs, bool standa)
         {
             // Throws if both flags are false. A single flag hands off to one scanner; only both
             // flags together run the combined query below.

@@ -946,10 +946,10 @@ namespace WattPilot
         /// Save XML file to app folder.
         /// </summary>
         /// <param name="iniSettings">.xml file is created from this object.</param>
-        public void saveIniSettings(Settings_Sw iniSettings, bool grandPermission)
+        public void saveIniSettings(Settings_Sw iniSettings, bool grantPermission)
         {
             // Every save also bumps the counter shown in labelDbg.
-            D_FUNCTIONS.D_FILESYSTEM.SerializeFile(PATH_SETTINGS_DIRECTORY + controller.SerialNumber + ".xml", iniSettings, grandPermission);
+            D_FUNCTIONS.D_FILESYSTEM.SerializeFile(PATH_SETTINGS_DIRECTORY + controller.SerialNumber + ".xml", iniSettings, grantPermission);
             debugVar.count++;
             labelDbg.Text = "Saved " + debugVar.count + " times.";
         }
