@@ -60,13 +60,7 @@ namespace FIRMWARE
         public string getComPortNumberFromSerial(string serialNumber)
         {
 
-            string PortName="-1";
-
-
-            PortName = getPortNumberFromSerial(CP_VID, CP_PID, serialNumber);
-
-
-            return PortName;
+            return getPortNumberFromSerial(CP_VID, CP_PID, serialNumber);
 
         }
 
@@ -101,9 +95,7 @@ namespace FIRMWARE
 
  
 
-            int len = serialNum.Length;
-
-            MessageBox.Show(len.ToString());
+            MessageBox.Show(serialNum.Length.ToString());
 
             for (i = 0; i < serialNum.Length; i++)
             {
@@ -443,7 +435,7 @@ namespace FIRMWARE
                         Thread.Sleep(5);
                         sp.DiscardInBuffer();
                         sp.Write("S");
-                        Thread.Sleep(20); /// for 250kbps communication
+                        Thread.Sleep(20);
                         while (sp.BytesToRead > 0)
                         {
                             str += (char)sp.ReadByte();
@@ -842,7 +834,7 @@ namespace FIRMWARE
         private void writeFlashHighByte(byte value)
         {
             /// Write flash high byte
-            sp.Write(new byte[] { 0x43, (byte)(value) }, 0, 2);
+            sp.Write(new byte[] { 0x43, value }, 0, 2);
 
             try
             {
@@ -1401,10 +1393,10 @@ namespace FIRMWARE
 
             Thread.Sleep(1000);
 
-            string[] s1 = System.IO.Ports.SerialPort.GetPortNames();
-            foreach (string st in s1)
+            string[] portNames = System.IO.Ports.SerialPort.GetPortNames();
+            foreach (string portName in portNames)
             {
-                if (st == comPortName)
+                if (portName == comPortName)
                 {
 
                     

@@ -39,8 +39,7 @@ namespace FIRMWARE
         /// <returns></returns>
         private string getLineErr(Exception ex)
         {
-            string trace = "(" + ex.StackTrace.Substring(ex.StackTrace.Length - 7, 7) + ")";
-            return trace;
+            return "(" + ex.StackTrace.Substring(ex.StackTrace.Length - 7, 7) + ")";
         }
 
 
@@ -191,9 +190,7 @@ namespace FIRMWARE
         /// <returns></returns>
         private bool isDevicePresent(string serialPort)
         {
-            string[] portName = SerialPort.GetPortNames();
-
-            if (portName.Contains(serialPort)) { return true; }
+            if (SerialPort.GetPortNames().Contains(serialPort)) { return true; }
 
             return false;
         }
@@ -509,10 +506,10 @@ namespace FIRMWARE
         /// <summary>
         /// Sets the percentage of firmware uploading
         /// </summary>
-        /// <param name="addresss">Address of part of code that is uploading</param>
-        private void increasePercentage(int addresss)
+        /// <param name="address">Address of part of code that is uploading</param>
+        private void increasePercentage(int address)
         {
-            percentDone = (int)((double)(100 * addresss) / (double)avrBootloaderInfo.FlashSize);
+            percentDone = (int)((double)(100 * address) / avrBootloaderInfo.FlashSize);
         }
 
         /// <summary>
@@ -534,7 +531,7 @@ namespace FIRMWARE
             try
             {
                 byte c = (byte)sp.ReadByte();
-                if (c == (byte)13)
+                if (c == 13)
                 {
                     sp.ReadTimeout = 1000;
                     return true;
@@ -566,7 +563,7 @@ namespace FIRMWARE
             {
                 byte c = (byte)sp.ReadByte();
 
-                if (c == (byte)13)
+                if (c == 13)
                 {
                     return true;
                 }
@@ -727,7 +724,7 @@ namespace FIRMWARE
             try
             {
                 byte c = (byte)sp.ReadByte();
-                if (c != (byte)13)
+                if (c != 13)
                 {
                     return false;
                 }
@@ -753,7 +750,7 @@ namespace FIRMWARE
             try
             {
                 byte c = (byte)sp.ReadByte();
-                if (c != (byte)13)
+                if (c != 13)
                 {
                     return false;
                 }
@@ -827,7 +824,7 @@ namespace FIRMWARE
                         try
                         {
                             c = (byte)sp.ReadByte();
-                            if (c == (byte)'Y')
+                            if (c == 'Y')
                             {
                                 avrBootloaderInfo.Autoincrement = true;
                             }
@@ -865,11 +862,11 @@ namespace FIRMWARE
                         }
                         catch (TimeoutException)
                         {
-                            // Can't read CR after device type.
+                            // Can't read the 0 after device type.
                             sp.Dispose();
                             return false;
                         }
-                        if (c == (byte)0)
+                        if (c == 0)
                         {
                             //Programmer can return value of supported block size.
                             if (!serialWrite("b"))
@@ -880,7 +877,7 @@ namespace FIRMWARE
                             try
                             {
                                 c = (byte)sp.ReadByte();
-                                if (c == (byte)'Y')
+                                if (c == 'Y')
                                 {
 
                                     try { c = (byte)sp.ReadByte(); }
@@ -893,7 +890,7 @@ namespace FIRMWARE
                                     i = 0;
                                     try
                                     {
-                                        i = sp.ReadByte();      // push MSB to be least significant
+                                        i = sp.ReadByte();      // low byte of block size
                                     }
                                     catch (TimeoutException)
                                     {
@@ -956,7 +953,7 @@ namespace FIRMWARE
                                 sp.Dispose();
                                 return false;
                             }
-                            if (c == (byte)13)
+                            if (c == 13)
                             {
                                 sp.DiscardInBuffer();
                                 return true;
@@ -980,7 +977,7 @@ namespace FIRMWARE
         /// </summary>
         /// <returns>Returns true if succeeded</returns>
         /// <example>method is called via FirmwareUpgrader object instance as 
-        /// "fwUpgrader.backupSettings()" and stored to FirmwareUpgrader.AVRbooterInfo
+        /// "fwUpgrader.backupSettings()" and stored to avrBootloaderInfo
         /// (contents use also AvrBootloaderInfo.EepromContentRead).
         /// To use this function you have to first connect to a device.</example>
         public bool backupSettings()
@@ -1063,7 +1060,7 @@ namespace FIRMWARE
                 {
                     byte c = (byte)sp.ReadByte();
 
-                    if (c != (byte)(13))
+                    if (c != 13)
                     {
                         errors += "Error #1 Writing EEPROM block failed! Programmer did not return CR after 'BxxE'-command.";
                         return false;
@@ -1249,7 +1246,7 @@ namespace FIRMWARE
             {
 
                 byte c = (byte)sp.ReadByte();
-                if (c != (byte)13)
+                if (c != 13)
                 {
                     MessageBox.Show("Error #1 Setting address, did not return CR after 'A'-command.");
                     throw new Exception("Error #1 Setting address, did not return CR after 'A'-command.");
@@ -1354,7 +1351,7 @@ namespace FIRMWARE
             try
             {
                 byte c = (byte)sp.ReadByte();
-                if (c != (byte)13)
+                if (c != 13)
                 {
                     MessageBox.Show("Error #1 Writing Flash low byte failed! did not return CR after 'c'-command.");
                 }
@@ -1384,7 +1381,7 @@ namespace FIRMWARE
             try
             {
                 byte c = (byte)sp.ReadByte();
-                if (c != (byte)13)
+                if (c != 13)
                 {
                     MessageBox.Show("Error #1 Writing Flash high byte failed! did not return CR after 'c'-command.");
                 }
@@ -1409,7 +1406,7 @@ namespace FIRMWARE
             try
             {
                 byte c = (byte)sp.ReadByte();
-                if (c != (byte)13)
+                if (c != 13)
                 {
                     MessageBox.Show("Error #1 Writing Flash page failed! did not return CR after 'm'-command.");
                 }
@@ -1487,7 +1484,7 @@ namespace FIRMWARE
         /// 
         /// Writing hex file on target device a whole memory chunk approach is used
         /// Specified in http://www.atmel.com/dyn/resources/prod_documents/doc0943.PDF
-        /// Method uses blockSize specified in target device CHIP_info struct 
+        /// Method uses blockSize specified in target device AvrBootloaderInfo struct 
         /// supplied on connection establishment
         /// then FW_upgrader page is loaded with data
         /// and at the end of the single block written to flash
@@ -1573,7 +1570,7 @@ namespace FIRMWARE
                             try
                             {
                                 byte c = (byte)sp.ReadByte();
-                                if (c != (byte)13)
+                                if (c != 13)
                                 {
                                     errors += "Error #1 Error while writing, response not rn";
                                     return false;
@@ -1618,7 +1615,7 @@ namespace FIRMWARE
                         try
                         {
                             byte c = (byte)sp.ReadByte();
-                            if (c != (byte)13)
+                            if (c != 13)
                             {
                                 errors += "Error #1 Error while writing, response not rn";
                                 return false;
@@ -1682,7 +1679,7 @@ namespace FIRMWARE
                         try
                         {
                             byte c = (byte)sp.ReadByte();
-                            if (c != (byte)13)
+                            if (c != 13)
                             {
                                 errors += "Error #1 Error while writing, response not rn";
                                 return false;
@@ -1735,10 +1732,10 @@ namespace FIRMWARE
 
             Thread.Sleep(1000);
 
-            String[] nBegerPorts = SerialPort.GetPortNames();
-            for (int i = 0; i < nBegerPorts.Length; i++)
+            String[] portNames = SerialPort.GetPortNames();
+            for (int i = 0; i < portNames.Length; i++)
             {
-                if (nBegerPorts[i] == this.comPortName)
+                if (portNames[i] == this.comPortName)
                 {
                     return;
                 }
@@ -1843,7 +1840,7 @@ namespace FIRMWARE
                         }
 
                         //Percentage done calculation (for progress bar)
-                        percentDone = (int)((100 / retryCount) * (i + 1));
+                        percentDone = (100 / retryCount) * (i + 1);
 
                         if (s == bootloaderString)
                             break;
@@ -2002,7 +1999,7 @@ namespace FIRMWARE
                         try
                         {
                             c = (byte)sp.ReadByte();
-                            if (c == (byte)'Y')
+                            if (c == 'Y')
                             {
                                 avrBootloaderInfo.Autoincrement = true;
                             }
@@ -2038,11 +2035,11 @@ namespace FIRMWARE
                             c = (byte)sp.ReadByte();
                         }
                         catch (TimeoutException)
-                        {   // Can't read CR after device type
+                        {   // Can't read the 0 after device type
                             sp.Dispose();
                             return false;
                         }
-                        if (c == (byte)0)
+                        if (c == 0)
                         {    //Programmer can return value of supported block size.
                             if (!serialWrite("b"))
                             {
@@ -2052,7 +2049,7 @@ namespace FIRMWARE
                             try
                             {
                                 c = (byte)sp.ReadByte();
-                                if (c == (byte)'Y')
+                                if (c == 'Y')
                                 {
                                     try { c = (byte)sp.ReadByte(); }
                                     catch (TimeoutException)
@@ -2063,7 +2060,7 @@ namespace FIRMWARE
                                     i = 0;
                                     try
                                     {
-                                        i = sp.ReadByte();      // push MSB to be least significant value
+                                        i = sp.ReadByte();      // low byte of block size
                                     }
                                     catch (TimeoutException)
                                     {
@@ -2122,7 +2119,7 @@ namespace FIRMWARE
                                 sp.Dispose();
                                 return false;
                             }
-                            if (c == (byte)(13))
+                            if (c == 13)
                             {
                                 sp.DiscardInBuffer();
                                 return true;

@@ -41,7 +41,7 @@ namespace FIRMWARE
             this.timerEnterFwUbutton = new System.Windows.Forms.Timer(this.components);
             this.labelProgress = new System.Windows.Forms.Label();
             this.timerProgressBar = new System.Windows.Forms.Timer(this.components);
-            this.checkBoxAutomatic = new System.Windows.Forms.CheckBox();
+            this.checkBoxManualHexFile = new System.Windows.Forms.CheckBox();
             this.timerFlashCounter = new System.Windows.Forms.Timer(this.components);
             this.timerWarning = new System.Windows.Forms.Timer(this.components);
             this.labelWarning = new System.Windows.Forms.Label();
@@ -142,16 +142,16 @@ namespace FIRMWARE
             // 
             this.timerProgressBar.Interval = 500;
             // 
-            // checkBoxAutomatic
+            // checkBoxManualHexFile
             // 
-            this.checkBoxAutomatic.AutoSize = true;
-            this.checkBoxAutomatic.Location = new System.Drawing.Point(9, 185);
-            this.checkBoxAutomatic.Name = "checkBoxAutomatic";
-            this.checkBoxAutomatic.Size = new System.Drawing.Size(267, 17);
-            this.checkBoxAutomatic.TabIndex = 23;
-            this.checkBoxAutomatic.Text = "Manually choose hex file (for advanced users only!)";
-            this.checkBoxAutomatic.UseVisualStyleBackColor = true;
-            this.checkBoxAutomatic.CheckedChanged += new System.EventHandler(this.checkBoxAutomatic_CheckedChanged);
+            this.checkBoxManualHexFile.AutoSize = true;
+            this.checkBoxManualHexFile.Location = new System.Drawing.Point(9, 185);
+            this.checkBoxManualHexFile.Name = "checkBoxManualHexFile";
+            this.checkBoxManualHexFile.Size = new System.Drawing.Size(267, 17);
+            this.checkBoxManualHexFile.TabIndex = 23;
+            this.checkBoxManualHexFile.Text = "Manually choose hex file (for advanced users only!)";
+            this.checkBoxManualHexFile.UseVisualStyleBackColor = true;
+            this.checkBoxManualHexFile.CheckedChanged += new System.EventHandler(this.checkBoxManualHexFile_CheckedChanged);
             // 
             // timerFlashCounter
             // 
@@ -224,7 +224,7 @@ namespace FIRMWARE
             this.Controls.Add(this.labelVerbose);
             this.Controls.Add(this.progressBar);
             this.Controls.Add(this.labelWarning);
-            this.Controls.Add(this.checkBoxAutomatic);
+            this.Controls.Add(this.checkBoxManualHexFile);
             this.Controls.Add(this.labelProgress);
             this.Controls.Add(this.btnRescanCom);
             this.Controls.Add(this.comboBoxComPorts);
@@ -259,7 +259,7 @@ namespace FIRMWARE
         private System.Windows.Forms.Timer timerEnterFwUbutton;
         private System.Windows.Forms.Label labelProgress;
         private System.Windows.Forms.Timer timerProgressBar;
-        private System.Windows.Forms.CheckBox checkBoxAutomatic;
+        private System.Windows.Forms.CheckBox checkBoxManualHexFile;
         private System.Windows.Forms.Timer timerFlashCounter;
         private System.Windows.Forms.Timer timerWarning;
         private System.Windows.Forms.Label labelWarning;

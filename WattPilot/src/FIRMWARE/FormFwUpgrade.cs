@@ -193,10 +193,10 @@ namespace FIRMWARE
             comboBoxComPorts.Enabled = true;
             btnRescanCom.Enabled = true;
             textPath.Enabled = true;
-            checkBoxAutomatic.Enabled = true;
+            checkBoxManualHexFile.Enabled = true;
             // Brings the browse button, path label and path box back in line with the checkbox,
             // overriding the textPath.Enabled set above.
-            checkBoxAutomatic_CheckedChanged(this, new EventArgs());
+            checkBoxManualHexFile_CheckedChanged(this, new EventArgs());
         }
         void deactivateControls()
         {
@@ -206,7 +206,7 @@ namespace FIRMWARE
             btnEnterFW.Enabled = false;
             labelPath.Enabled = false;
             textPath.Enabled = false;
-            checkBoxAutomatic.Enabled = false;
+            checkBoxManualHexFile.Enabled = false;
         }
         /// <summary>
         /// Each completion handler detaches itself first, so the next run attaches exactly one
@@ -444,7 +444,7 @@ namespace FIRMWARE
                     string fileSelected = "";
 					// When checked, the file from textPath is used as it stands. No serial number
 					// is read in that case, so serialNumber stays empty.
-					if (checkBoxAutomatic.Checked)
+					if (checkBoxManualHexFile.Checked)
                     {
                         fileSelected = textPath.Text;
                     }
@@ -678,12 +678,12 @@ namespace FIRMWARE
             comboBoxComPorts.Items.Clear();
             comboBoxComPorts.Text = "";
             btnEnterFW.Enabled = false;
-            UsbConnectivityChecker.ControllerConnectivityChecker controls = new ControllerConnectivityChecker();
+            UsbConnectivityChecker.ControllerConnectivityChecker checker = new ControllerConnectivityChecker();
             
-            controls.RescanConnectedCPAll();
-            if (controls.ConnectedControllerList.Count > 0)
+            checker.RescanConnectedCPAll();
+            if (checker.ConnectedControllerList.Count > 0)
             {
-                foreach (UsbInfo info in controls.ConnectedControllerList)
+                foreach (UsbInfo info in checker.ConnectedControllerList)
                 {
                     // This format is what btnEnterFW_Click parses back into port and serial
                     // number.
@@ -693,13 +693,12 @@ namespace FIRMWARE
             }
             if (addSimplePorts == true)
             {
-                var files = SerialPort.GetPortNames();
-                int index = 0;
-                foreach (var file in files)
+                var portNames = SerialPort.GetPortNames();
+                foreach (var portName in portNames)
                 {
                     // Each name is inserted at index 0, so plain ports end up above the controller
                     // entries, in the reverse of the order GetPortNames returned them.
-                    comboBoxComPorts.Items.Insert(index, file);
+                    comboBoxComPorts.Items.Insert(0, portName);
                 }
             }
             // The upgrade button stays disabled unless the list has at least one entry, and the
@@ -808,9 +807,9 @@ namespace FIRMWARE
                 textPath.Text = openDialog.FileName;
             }
         }
-        private void checkBoxAutomatic_CheckedChanged(object sender, EventArgs e)
+        private void checkBoxManualHexFile_CheckedChanged(object sender, EventArgs e)
         {
-            if (checkBoxAutomatic.Checked)
+            if (checkBoxManualHexFile.Checked)
             {
                 btnBrowse.Enabled = true;
                 labelPath.Enabled = true;
@@ -860,8 +859,7 @@ namespace FIRMWARE
                 // actual scan, so several notifications in a row lead to one refresh.
                 if (m.Msg == WM_DEVICECHANGE)
                 {
-                    IntPtr wParam = m.WParam;
-                    int wparam = wParam.ToInt32();
+                    int wparam = m.WParam.ToInt32();
 
                     if (wparam == DBT_DEVICEARRIVAL)
                     {
