@@ -73,7 +73,7 @@ public class DialogTests
                 Type(c, Gui.Field<TextBox>(c, "textBoxMax"), "250");
                 Gui.Find<Button>(c, "OK").PerformClick();
             });
-            Menu(w, "aboutToolStripMenuItem");
+            Menu(w, "calibrationToolStripMenuItem");
             Assert.Equal(45 - angle, double.Parse(Saved("5ATT0301", "OffsetHighestAttenuation")), 9);
             Assert.Equal("250", Saved("5ATT0301", "MaxPower"));
         });
@@ -92,7 +92,7 @@ public class DialogTests
                 Gui.Find<Button>(c, "Cancel").PerformClick();
             });
             Gui.Answer("Homing needed", "No");
-            Menu(w, "aboutToolStripMenuItem");
+            Menu(w, "calibrationToolStripMenuItem");
             Assert.Contains(Gui.Seen, m => m.StartsWith("Homing needed|"));
             Assert.Equal(AttConstants.ATT_CONSTANTS.StepsPerUnit_USC_Default, w.settings_Sw.StepsPerUnit);
             Assert.Equal(before, File.ReadAllText(Xml("5ATT0302")));
@@ -115,7 +115,7 @@ public class DialogTests
                 Gui.Field<CheckBox>(p, "checkBoxRecalculatePreset").Checked = true;
                 Gui.Find<Button>(p, "OK").PerformClick();
             });
-            Menu(w, "motorSettingsToolStripMenuItem");
+            Menu(w, "preferencesToolStripMenuItem");
             string[] keys = { "HomePosition", "RotateContinuousEnabled", "AutoMoveOnEnter", "UseAbsoluteMeasUnits",
                               "MeasurementUnitsText", "MaxPower", "RacalculatePresetValues" };
             Assert.Equal("MaxPower|true|false|true|uW|40|true", string.Join("|", keys.Select(k => Saved("5ATT0303", k))));
@@ -149,9 +149,9 @@ public class DialogTests
     }
 
     [Theory]
-    [InlineData("aboutToolStripMenuItem", "textBoxMin", "100", "Error|Minimal measurement value must be lower")]
-    [InlineData("motorSettingsToolStripMenuItem", "textBoxMax", "-1", "Error|Maximal measurement value must be higher")]
-    [InlineData("motorSettingsToolStripMenuItem", "textBoxMin", "x", "Input format is wrong..|Enter numeric minimal")]
+    [InlineData("calibrationToolStripMenuItem", "textBoxMin", "100", "Error|Minimal measurement value must be lower")]
+    [InlineData("preferencesToolStripMenuItem", "textBoxMax", "-1", "Error|Maximal measurement value must be higher")]
+    [InlineData("preferencesToolStripMenuItem", "textBoxMin", "x", "Input format is wrong..|Enter numeric minimal")]
     public void Power_range_entries_out_of_order_or_not_numbers_are_refused(string menu, string box, string text, string message)
     {
         WithWindow("5ATT0306", (sim, w) =>
@@ -184,7 +184,7 @@ public class DialogTests
                 big = Gui.Field<CheckBox>(c, "checkBoxBigApertureWp").Checked;
                 Gui.Find<Button>(c, "OK").PerformClick();
             });
-            Menu(w, "aboutToolStripMenuItem");
+            Menu(w, "calibrationToolStripMenuItem");
             Assert.True(away && !big);
             Assert.Contains(Gui.Seen, m => m.StartsWith("Please go to zero position first!|"));
             Assert.Equal(AttConstants.ATT_CONSTANTS.StepsPerUnit_USC_Default, double.Parse(Saved("5ATT0307", "StepsPerUnit")));
@@ -205,7 +205,7 @@ public class DialogTests
                     Gui.Field<CheckBox>(p, "checkBox_ContinousMotion").Checked = on;
                     Gui.Find<Button>(p, "OK").PerformClick();
                 });
-                Menu(w, "motorSettingsToolStripMenuItem");
+                Menu(w, "preferencesToolStripMenuItem");
                 Assert.Equal(on ? 0 : 1, Gui.Seen.Count(m => m.StartsWith("Homing needed|")));
             }
             Assert.True(sim.WaitFor(s => s.GetBool("homed"), 10000));

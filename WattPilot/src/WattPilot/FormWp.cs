@@ -168,8 +168,7 @@ namespace WattPilot
         const int CONST_TMP_TICK_COUNT = 50;
 
         /// <summary>
-        /// MinPower homes to 45° and MaxPower to 0°. btnHomeWp_Click compares against 0, which is
-        /// MinPower.
+        /// MinPower homes to 45° and MaxPower to 0°.
         /// </summary>
         public enum HOME_POSITION
         {
@@ -180,10 +179,6 @@ namespace WattPilot
 
         public bool isJogButtonsVisible;
 
-        /// <summary>
-        /// FileNotFoundOrCorrupted must stay 0, because loadCalibrationToolStripMenuItem_Click
-        /// accepts any nonzero result.
-        /// </summary>
         public enum INI_FOUND_FLAGS : byte
         {
             FileNotFoundOrCorrupted,
@@ -415,7 +410,7 @@ namespace WattPilot
                     else if (MessageBox.Show("Settings file not found. Please calibrate waveplate offset before using attenuator.\r\nDo you want to calibrate it now?", "Initial startup", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == System.Windows.Forms.DialogResult.Yes)
                     {
                         timerCoordinateRefresh.Enabled = true;
-                        aboutToolStripMenuItem_Click(this, new EventArgs()); //Show configuration window
+                        calibrationToolStripMenuItem_Click(this, new EventArgs()); //Show configuration window
                     }
                 }
             }
@@ -627,8 +622,7 @@ namespace WattPilot
 
             if (settings_Sw.UseAbsoluteMeasUnits)
             {
-                double tmpPower = getPowerFromRatio(ratio);
-                label_Big_mW.Text = printDouble(tmpPower);
+                label_Big_mW.Text = printDouble(getPowerFromRatio(ratio));
             }
         }
 
@@ -641,13 +635,13 @@ namespace WattPilot
                 this.checkBox_ShowInfo.Visible = true;
 
                 //Advanced menu:
-                motorSettingsToolStripMenuItem1.Visible = true;
+                motorSettingsToolStripMenuItem.Visible = true;
             }
 
             if (!controller.IsStanda)
             {
                 //Advanced menu:
-                motorSettingsToolStripMenuItem1.Visible = true;
+                motorSettingsToolStripMenuItem.Visible = true;
             }
         }
 
@@ -672,7 +666,7 @@ namespace WattPilot
                 });
                 this.Invoke(eh);
                 Thread.Sleep(45);
-                while ((byte)controller.settings_Hw.RunState != 0  ||__IO_bIsHoming == true)
+                while (controller.settings_Hw.RunState != UscController.RUN_STATES.STOP  ||__IO_bIsHoming == true)
                     Thread.Sleep(45);
             }
         }
@@ -681,8 +675,7 @@ namespace WattPilot
         {
             try
             {
-                int position = GetStepPositionFromRatio(dBackup_RatioRequired, true);
-                controller.MoveXAbs(position);
+                controller.MoveXAbs(GetStepPositionFromRatio(dBackup_RatioRequired, true));
             }
             catch(Exception ex)
             {
@@ -751,7 +744,7 @@ namespace WattPilot
                 }
                 // TrackTickCount is not taken from the file; every successful load forces it to
                 // 50.
-                iniSettings.TrackTickCount = 50;
+                iniSettings.TrackTickCount = CONST_TMP_TICK_COUNT;
                 return INI_FOUND_FLAGS.LoadedSuccessfully;
             }
             else
@@ -853,7 +846,7 @@ namespace WattPilot
                                 iniSettings.UseAbsoluteMeasUnits = true;
                                 iniSettings.MeasurementUnitsText = ini_v2_0_0.MeasurementUnitsText;
                             }
-                            iniSettings.TrackTickCount = 50;
+                            iniSettings.TrackTickCount = CONST_TMP_TICK_COUNT;
                             return true;
 
                             }
@@ -883,14 +876,14 @@ namespace WattPilot
                 int l2 = (int)(-2.0 * (int)controller.settings_Hw.Resolution);
                 int l3 = (int)(-5.0 * (int)controller.settings_Hw.Resolution);
 
-                List<int> a = new List<int>(new int[8] { -l3, -l2, -l1, -(1), (1), l1, l2, l3 });
+                List<int> buttonNames = new List<int>(new int[8] { -l3, -l2, -l1, -(1), (1), l1, l2, l3 });
                 defSett.MaxPower = 100;
                 defSett.MinPower = 0;
                 defSett.MeasurementUnitsText = "mW";
-                defSett.TrackTickCount = 50;
+                defSett.TrackTickCount = CONST_TMP_TICK_COUNT;
                 defSett.AutoMoveOnTrackBarChange = defSett.AutoMoveOnEnter = true;
                 defSett.UseAbsoluteMeasUnitsForPresets = true;
-                defSett.ListCalibrationButtonNames = a;
+                defSett.ListCalibrationButtonNames = buttonNames;
                 defSett.QuarterNum = 0;
                 defSett.RotateContinuousEnabled = false;
 
@@ -910,14 +903,14 @@ namespace WattPilot
 
                 // These are fixed step sizes from −1000 to 1000. The eight entries satisfy the
                 // load check.
-                List<int> a = new List<int>(new int[8] { -1000, -100, -10, -(1), (1), 10, 100, 1000 });
+                List<int> buttonNames = new List<int>(new int[8] { -1000, -100, -10, -(1), (1), 10, 100, 1000 });
                 defSett.MaxPower = 100;
                 defSett.MinPower = 0;
                 defSett.MeasurementUnitsText = "mW";
-                defSett.TrackTickCount = 50;
+                defSett.TrackTickCount = CONST_TMP_TICK_COUNT;
                 defSett.AutoMoveOnTrackBarChange = defSett.AutoMoveOnEnter = true;
                 defSett.UseAbsoluteMeasUnitsForPresets = true;
-                defSett.ListCalibrationButtonNames = a;
+                defSett.ListCalibrationButtonNames = buttonNames;
                 defSett.QuarterNum = 0;
                 defSett.RotateContinuousEnabled = false;
 
@@ -987,9 +980,7 @@ namespace WattPilot
                     {
                         jogRestriction.JogMode = JOG_MODE.NO_RESTRICTIONS;
 
-                        int position2 = GetStepPositionFromRatio(1.0, true);
-
-                        jogTo(position2);
+                        jogTo(GetStepPositionFromRatio(1.0, true));
                     }
                     else
                     {
@@ -1008,18 +999,14 @@ namespace WattPilot
                         // move makes the approach and the method returns.
                         if (angleSw < 5.0)
                         {
-                            int position2;
-
                             if (GetEnergyFromDegrees(angleSw) < GetEnergyFromDegrees(angleSw + 0.5))
                             {
-                                position2 = GetStepPositionFromDegrees(angleSw + 0.5, true);
-                                controller.MoveXAbs(position2);
+                                controller.MoveXAbs(GetStepPositionFromDegrees(angleSw + 0.5, true));
 
                             }
                             else
                             {
-                                position2 = GetStepPositionFromDegrees(CONST_DEGREES_AT_LOWEST_ATTENUATION, true);
-                                controller.MoveXAbs(position2);
+                                controller.MoveXAbs(GetStepPositionFromDegrees(CONST_DEGREES_AT_LOWEST_ATTENUATION, true));
                             }
                             return;
                         }
@@ -1045,9 +1032,7 @@ namespace WattPilot
                 {
                     jogRestriction.JogMode = JOG_MODE.NO_RESTRICTIONS;
 
-                    int position2 = GetStepPositionFromRatio(1, true);
-
-                    jogTo(position2);
+                    jogTo(GetStepPositionFromRatio(1, true));
                 }
                 else
                 {
@@ -1074,9 +1059,7 @@ namespace WattPilot
                     {
                         jogRestriction.JogMode = JOG_MODE.NO_RESTRICTIONS;
 
-                        int position2 = GetStepPositionFromRatio(0, true);
-
-                        jogTo(position2);
+                        jogTo(GetStepPositionFromRatio(0, true));
                     }
                     else
                     {
@@ -1094,18 +1077,14 @@ namespace WattPilot
                         // Within 5° of the 45° end, a single absolute move replaces the jog.
                         if (angleSw > CONST_DEGREES_AT_HIGHEST_ATTENUATION - 5)
                         {
-                            int position2;
-
                             if (GetEnergyFromDegrees(angleSw) > GetEnergyFromDegrees(angleSw - 0.5))
                             {
-                                position2 = GetStepPositionFromDegrees(angleSw - 0.5, true);
-                                controller.MoveXAbs(position2);
+                                controller.MoveXAbs(GetStepPositionFromDegrees(angleSw - 0.5, true));
 
                             }
                             else
                             {
-                                position2 = GetStepPositionFromDegrees(CONST_DEGREES_AT_HIGHEST_ATTENUATION, true);
-                                controller.MoveXAbs(position2);
+                                controller.MoveXAbs(GetStepPositionFromDegrees(CONST_DEGREES_AT_HIGHEST_ATTENUATION, true));
                             }
                             return;
 
@@ -1130,9 +1109,7 @@ namespace WattPilot
                 {
                     jogRestriction.JogMode = JOG_MODE.NO_RESTRICTIONS;
 
-                    int position2 = GetStepPositionFromRatio(0, true);
-
-                    jogTo(position2);
+                    jogTo(GetStepPositionFromRatio(0, true));
                 }
                 else
                 {
@@ -1190,9 +1167,7 @@ namespace WattPilot
 
                     if (settings_Sw.UseAbsoluteMeasUnits)
                     {
-                        double tmpPower = getPowerFromRatio(GetRatioFromStepPosition(GetStepPositionFromRatio(dBackup_RatioRequired, true), true));
-
-                        textBox_SetPower.Text = printDouble(tmpPower);
+                        textBox_SetPower.Text = printDouble(getPowerFromRatio(GetRatioFromStepPosition(GetStepPositionFromRatio(dBackup_RatioRequired, true), true)));
 
                     }
                     sBackRatioText = textBox_SetRatio.Text;
@@ -1587,13 +1562,11 @@ namespace WattPilot
         /// </summary>
         public double getDegPersecondFromSpeed(int speed)
         {
-            double steps = this.settings_Sw.UnitsPerStep / (int)(controller.settings_Hw.Resolution);
+            double degPerStep = this.settings_Sw.UnitsPerStep / (int)(controller.settings_Hw.Resolution);
 
-            double clock = (65534 - speed) * 1 / 8000000.0;
+            double secPerStep = (65534 - speed) * 1 / 8000000.0;
 
-            double degSec = steps / clock;
-
-            return degSec;
+            return degPerStep / secPerStep;
         }
 
         /// <summary>
@@ -1604,9 +1577,7 @@ namespace WattPilot
         public double GetDegreesFromEnergy(double Energy)
         {
             //Calculates angle on waveplate. Angle is not synchronized with calibration settings.
-            double retVal = Math.Acos(Math.Sqrt((Energy - settings_Sw.MinPower) / (settings_Sw.MaxPower - settings_Sw.MinPower))) * 180 / (2 * Math.PI);
-
-            return retVal;
+            return Math.Acos(Math.Sqrt((Energy - settings_Sw.MinPower) / (settings_Sw.MaxPower - settings_Sw.MinPower))) * 180 / (2 * Math.PI);
         }
 
         /// <summary>
@@ -1616,13 +1587,9 @@ namespace WattPilot
         double GetEnergyFromDegrees(double degrees)
         {
             //Calculates attenuator energy.
-            double retVal = 0;
-
             double cosValue = Math.Cos(degrees * 2 * Math.PI / 180);
 
-            retVal = settings_Sw.MinPower + (settings_Sw.MaxPower - settings_Sw.MinPower) * cosValue * cosValue;
-
-            return retVal;
+            return settings_Sw.MinPower + (settings_Sw.MaxPower - settings_Sw.MinPower) * cosValue * cosValue;
         }
 
 
@@ -1631,9 +1598,9 @@ namespace WattPilot
             
             // Transmission follows cos²(2θ), so 0° gives 1, 22.5° gives 0.5 and 45° gives 0. The
             // curve is even and repeats every 90°, so −22.5° and 67.5° also give 0.5.
-            double retVal = Math.Cos(angle * 2 * Math.PI / 180);
+            double cosValue = Math.Cos(angle * 2 * Math.PI / 180);
 
-            return (retVal * retVal);
+            return (cosValue * cosValue);
         }
 
         public double GetAngleFromRatio(double ratio)
@@ -1642,15 +1609,12 @@ namespace WattPilot
             // This inverts GetRatioFromAngle by halving acos(√ratio) in degrees. Ratio 1 gives 0°,
             // 0.5 gives 22.5°, 0.25 gives 30° and 0 gives 45°. The result always lies in 0..45°,
             // although the same ratio recurs every 90°. A ratio below 0 or above 1 yields NaN.
-            double retVal = Math.Acos((Math.Sqrt(ratio))) * 180 / (2 * Math.PI);
-
-            return retVal;
+            return Math.Acos((Math.Sqrt(ratio))) * 180 / (2 * Math.PI);
         }
 
         public double GetRatioFromStepPosition(int StepPosition, bool includeOffset)
         {
-            double angle = GetDegreesFromStepPosition(StepPosition, includeOffset);
-            return GetRatioFromAngle(angle);
+            return GetRatioFromAngle(GetDegreesFromStepPosition(StepPosition, includeOffset));
         }
         /// <summary>
         /// Steps = (degrees − OffsetHighestAttenuation) · StepsPerUnit · Resolution, rounded to the
@@ -1663,9 +1627,7 @@ namespace WattPilot
             if(includeOffset)
                 degrees -= this.settings_Sw.OffsetHighestAttenuation;
 
-            double stepPos_dbl = degrees  * (double)settings_Sw.StepsPerUnit * (int)(controller.settings_Hw.Resolution);
-
-            return (int)Math.Round(stepPos_dbl, 0);
+            return (int)Math.Round(degrees * settings_Sw.StepsPerUnit * (int)(controller.settings_Hw.Resolution), 0);
         }
 
         /// <summary>
@@ -1676,7 +1638,7 @@ namespace WattPilot
         public double GetDegreesFromStepPosition(int StepPosition, bool includeOffset)
         {
 
-            double degree = (double)StepPosition * (double)(settings_Sw.UnitsPerStep) / (int)(controller.settings_Hw.Resolution);
+            double degree = StepPosition * settings_Sw.UnitsPerStep / (int)(controller.settings_Hw.Resolution);
             if(includeOffset)
                 return degree + this.settings_Sw.OffsetHighestAttenuation;
             return degree;
@@ -1739,7 +1701,7 @@ namespace WattPilot
             else
             {
 
-                if (settings_Sw.HomePosition == 0)
+                if (settings_Sw.HomePosition == HOME_POSITION.MinPower)
                 {
                     OffsetStepsThread = GetStepPositionFromDegrees(CONST_DEGREES_AT_HIGHEST_ATTENUATION, true);
                 }
@@ -1789,7 +1751,7 @@ namespace WattPilot
                         return;
                     }
                     System.Threading.Thread.Sleep(39);
-                    if ((byte)this.controller.settings_Hw.RunState == 0)
+                    if (this.controller.settings_Hw.RunState == UscController.RUN_STATES.STOP)
                     {
                         switch (u8GoHomeStatus)
                         {
@@ -1952,7 +1914,7 @@ namespace WattPilot
             get { return controller; }
         }
 
-        private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
+        private void calibrationToolStripMenuItem_Click(object sender, EventArgs e)
         {
             bDoNotUpdateDisplay = true;
             controller.Stop();
@@ -1986,12 +1948,10 @@ namespace WattPilot
             UscCommon.FormRename f = new UscCommon.FormRename(controller.settings_Hw.ControllerName, "\r\nEnter new Watt Pilot name", "Rename Device?");
 
 
-            String name;
             if (f.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
             {
 
-                name = f.textBox_Name.Text;
-                controller.SetName(name);
+                controller.SetName(f.textBox_Name.Text);
 
                 // The event and the title use ControllerName as read back from settings_Hw, not
                 // the typed text.
@@ -2004,7 +1964,7 @@ namespace WattPilot
 
 
 
-        private void motorSettingsToolStripMenuItem_Click(object sender, EventArgs e)
+        private void preferencesToolStripMenuItem_Click(object sender, EventArgs e)
         {
             FormSettingsMisc f = new FormSettingsMisc(this, controller.SerialNumber + " preferences");
             bDoNotUpdateDisplay = true;
@@ -2146,7 +2106,7 @@ namespace WattPilot
             }
         }
 
-        private void aboutToolStripMenuItem1_Click(object sender, EventArgs e)
+        private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
             FORM_ABOUT.FormAbout frmAbout = new FORM_ABOUT.FormAbout();
             frmAbout.ShowDialog();
@@ -2330,9 +2290,9 @@ namespace WattPilot
             {
                 if (MessageBox.Show("Current calibration will be lost and replaced from file " + openFileDialog1.FileName + ".\r\nDo you want to continue?", "Confirm configuration change", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                 {
-                    // A nonzero result means LoadedSuccessfully or ImportedPrevious. InitGui
-                    // restarts the timer and saves the loaded settings as this device's own file.
-                    if (loadIniSettings(openFileDialog1.FileName, out sTmp) != 0)
+                    // Any result but FileNotFoundOrCorrupted means LoadedSuccessfully or ImportedPrevious.
+                    // InitGui restarts the timer and saves the loaded settings as this device's own file.
+                    if (loadIniSettings(openFileDialog1.FileName, out sTmp) != INI_FOUND_FLAGS.FileNotFoundOrCorrupted)
                     {
                         this.timerCoordinateRefresh.Enabled = false;
                         this.settings_Sw = sTmp;
@@ -2558,7 +2518,7 @@ namespace WattPilot
                             _IO_testState = testStates.waiting;
                             Thread.Sleep(45);
                             this.controller.Download_O_Status();
-                            if ((byte)this.controller.settings_Hw.RunState == 0 && __IO_bIsHoming == false)
+                            if (this.controller.settings_Hw.RunState == UscController.RUN_STATES.STOP && __IO_bIsHoming == false)
                                 break;
                         }
 
@@ -2675,16 +2635,16 @@ namespace WattPilot
             this.showDeviceSelectorToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.closeThisWindowToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.optionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.motorSettingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.calibrationToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.preferencesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.wattPilotNameToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.motorSettingsToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.motorSettingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.loadSafeSettingsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.loadOptimizedSettingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.advancedToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.helpToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.userManualToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.aboutToolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.aboutToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.labelPercent = new System.Windows.Forms.Label();
             this.labelMeasUnits = new System.Windows.Forms.Label();
             this.label_Big_mW = new System.Windows.Forms.Label();
@@ -3057,29 +3017,29 @@ namespace WattPilot
             // optionsToolStripMenuItem
             // 
             this.optionsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.aboutToolStripMenuItem,
-            this.motorSettingsToolStripMenuItem,
+            this.calibrationToolStripMenuItem,
+            this.preferencesToolStripMenuItem,
             this.wattPilotNameToolStripMenuItem,
-            this.motorSettingsToolStripMenuItem1});
+            this.motorSettingsToolStripMenuItem});
             this.optionsToolStripMenuItem.Name = "optionsToolStripMenuItem";
             this.optionsToolStripMenuItem.Size = new System.Drawing.Size(61, 20);
             this.optionsToolStripMenuItem.Text = "Options";
             // 
-            // aboutToolStripMenuItem
+            // calibrationToolStripMenuItem
             // 
-            this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
-            this.aboutToolStripMenuItem.Size = new System.Drawing.Size(170, 22);
-            this.aboutToolStripMenuItem.Text = "Calibration...";
-            this.aboutToolStripMenuItem.ToolTipText = "Run calibration before first use of Watt Pilot or after waveplate change.";
-            this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutToolStripMenuItem_Click);
+            this.calibrationToolStripMenuItem.Name = "calibrationToolStripMenuItem";
+            this.calibrationToolStripMenuItem.Size = new System.Drawing.Size(170, 22);
+            this.calibrationToolStripMenuItem.Text = "Calibration...";
+            this.calibrationToolStripMenuItem.ToolTipText = "Run calibration before first use of Watt Pilot or after waveplate change.";
+            this.calibrationToolStripMenuItem.Click += new System.EventHandler(this.calibrationToolStripMenuItem_Click);
             // 
-            // motorSettingsToolStripMenuItem
+            // preferencesToolStripMenuItem
             // 
-            this.motorSettingsToolStripMenuItem.Name = "motorSettingsToolStripMenuItem";
-            this.motorSettingsToolStripMenuItem.Size = new System.Drawing.Size(170, 22);
-            this.motorSettingsToolStripMenuItem.Text = "Preferences...";
-            this.motorSettingsToolStripMenuItem.ToolTipText = "Adjust program settings.";
-            this.motorSettingsToolStripMenuItem.Click += new System.EventHandler(this.motorSettingsToolStripMenuItem_Click);
+            this.preferencesToolStripMenuItem.Name = "preferencesToolStripMenuItem";
+            this.preferencesToolStripMenuItem.Size = new System.Drawing.Size(170, 22);
+            this.preferencesToolStripMenuItem.Text = "Preferences...";
+            this.preferencesToolStripMenuItem.ToolTipText = "Adjust program settings.";
+            this.preferencesToolStripMenuItem.Click += new System.EventHandler(this.preferencesToolStripMenuItem_Click);
             // 
             // wattPilotNameToolStripMenuItem
             // 
@@ -3089,16 +3049,16 @@ namespace WattPilot
             this.wattPilotNameToolStripMenuItem.ToolTipText = "Name is saved into controller memory.";
             this.wattPilotNameToolStripMenuItem.Click += new System.EventHandler(this.wattPilotNameToolStripMenuItem_Click);
             // 
-            // motorSettingsToolStripMenuItem1
+            // motorSettingsToolStripMenuItem
             // 
-            this.motorSettingsToolStripMenuItem1.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.motorSettingsToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.loadSafeSettingsMenuItem,
             this.loadOptimizedSettingsToolStripMenuItem,
             this.advancedToolStripMenuItem});
-            this.motorSettingsToolStripMenuItem1.Name = "motorSettingsToolStripMenuItem1";
-            this.motorSettingsToolStripMenuItem1.Size = new System.Drawing.Size(170, 22);
-            this.motorSettingsToolStripMenuItem1.Text = "Motor Settings";
-            this.motorSettingsToolStripMenuItem1.Visible = false;
+            this.motorSettingsToolStripMenuItem.Name = "motorSettingsToolStripMenuItem";
+            this.motorSettingsToolStripMenuItem.Size = new System.Drawing.Size(170, 22);
+            this.motorSettingsToolStripMenuItem.Text = "Motor Settings";
+            this.motorSettingsToolStripMenuItem.Visible = false;
             // 
             // loadSafeSettingsMenuItem
             // 
@@ -3128,7 +3088,7 @@ namespace WattPilot
             // 
             this.helpToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.userManualToolStripMenuItem,
-            this.aboutToolStripMenuItem1});
+            this.aboutToolStripMenuItem});
             this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
             this.helpToolStripMenuItem.Size = new System.Drawing.Size(44, 20);
             this.helpToolStripMenuItem.Text = "Help";
@@ -3140,12 +3100,12 @@ namespace WattPilot
             this.userManualToolStripMenuItem.Text = "User Manual";
             this.userManualToolStripMenuItem.Click += new System.EventHandler(this.userManualToolStripMenuItem_Click);
             // 
-            // aboutToolStripMenuItem1
+            // aboutToolStripMenuItem
             // 
-            this.aboutToolStripMenuItem1.Name = "aboutToolStripMenuItem1";
-            this.aboutToolStripMenuItem1.Size = new System.Drawing.Size(140, 22);
-            this.aboutToolStripMenuItem1.Text = "About...";
-            this.aboutToolStripMenuItem1.Click += new System.EventHandler(this.aboutToolStripMenuItem1_Click);
+            this.aboutToolStripMenuItem.Name = "aboutToolStripMenuItem";
+            this.aboutToolStripMenuItem.Size = new System.Drawing.Size(140, 22);
+            this.aboutToolStripMenuItem.Text = "About...";
+            this.aboutToolStripMenuItem.Click += new System.EventHandler(this.aboutToolStripMenuItem_Click);
             // 
             // labelPercent
             // 
@@ -3347,11 +3307,11 @@ namespace WattPilot
         private System.Windows.Forms.ToolStripMenuItem loadCalibrationToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem closeThisWindowToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem optionsToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem aboutToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem motorSettingsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem calibrationToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem preferencesToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem userManualToolStripMenuItem;
-        private System.Windows.Forms.ToolStripMenuItem aboutToolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem aboutToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem wattPilotNameToolStripMenuItem;
         private System.Windows.Forms.Label labelPercent;
         private System.Windows.Forms.TextBox textBox_SetPower;
@@ -3363,7 +3323,7 @@ namespace WattPilot
         private System.Windows.Forms.Label label5;
         private System.Windows.Forms.Label labelHoming;
         private System.Windows.Forms.Timer timerHoming;
-        private System.Windows.Forms.ToolStripMenuItem motorSettingsToolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem motorSettingsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem loadSafeSettingsMenuItem;
         private System.Windows.Forms.ToolStripMenuItem loadOptimizedSettingsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem advancedToolStripMenuItem;
