@@ -15,7 +15,7 @@ public class MotorSettingsTests
     /// <summary>The selector as Program.Main makes it (debug: as started with -verDebug); returns its control window.</summary>
     static FormWp Open(bool debug, out Selector s)
     {
-        Selector.waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, Selector.const_Mutex);
+        Selector.waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, Selector.const_WindowRestoreEvent);
         s = new Selector("Watt Pilot Selector");
         typeof(Selector).GetField("isVersionForDebug", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(s, debug);
         s.Show();

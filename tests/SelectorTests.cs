@@ -13,7 +13,7 @@ public class SelectorTests
     public static Selector NewSelector()
     {
         // Each selector closes the shared restore event when it is disposed; the program makes one.
-        Selector.waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, Selector.const_Mutex);
+        Selector.waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, Selector.const_WindowRestoreEvent);
         var selector = new Selector("Watt Pilot Selector");
         selector.Show();
         return selector;

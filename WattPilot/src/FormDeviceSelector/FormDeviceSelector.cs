@@ -30,7 +30,7 @@ namespace FormDeviceSelector
 		/// Name of the system-wide event below. Setting an event with this name wakes loopWaiter,
 		/// which brings this window back to the front.
 		/// </summary>
-		public const string const_Mutex = "Watt Pilot Window Restore";
+		public const string const_WindowRestoreEvent = "Watt Pilot Window Restore";
 
         //Path
         public static string HELP_FILE_PATH = Application.StartupPath + "\\User Manual.pdf";
@@ -41,7 +41,7 @@ namespace FormDeviceSelector
 		private const string PATH_CONTROLLERNAMES_FILENAME = "Names.xml";
 
         //Objects
-        public static EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, const_Mutex);
+        public static EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, const_WindowRestoreEvent);
 
         /// <summary>
         /// Set only by "-verDebug". It shows the debug buttons and is passed to every control

@@ -33,7 +33,7 @@ namespace MainFormSource
             {
                 // A second instance only signals the running one through this named event, then
                 // exits.
-                EventWaitHandle wh = new EventWaitHandle(false, EventResetMode.AutoReset, "Watt Pilot Window Restore");
+                EventWaitHandle wh = new EventWaitHandle(false, EventResetMode.AutoReset, FormDeviceSelector.FormDeviceSelector.const_WindowRestoreEvent);
                 wh.Set();
                 wh.Close();
                 return;

@@ -53,16 +53,16 @@ namespace WattPilot
 
             this.btnBackward.Visible = this.btnForward.Visible = this.formParent.isJogButtonsVisible;
 
-            // find if BigAperture - if so, set groupBox1 visible and check button
-            if (this.settings_sw_tmp.StepsPerUnit == (double)AttConstants.ATT_CONSTANTS.StepsPerUnit_USC_BigAperture)
+            // find if BigAperture - if so, check the big-aperture box
+            if (this.settings_sw_tmp.StepsPerUnit == AttConstants.ATT_CONSTANTS.StepsPerUnit_USC_BigAperture)
             {
                 this.checkBoxBigApertureWp.Checked = true;
             }
-            else if (this.settings_sw_tmp.StepsPerUnit == (double)AttConstants.ATT_CONSTANTS.StepsPerUnit_USC_Default)
+            else if (this.settings_sw_tmp.StepsPerUnit == AttConstants.ATT_CONSTANTS.StepsPerUnit_USC_Default)
             {
                 this.checkBoxBigApertureWp.Checked = false;
             }
-            else if (this.settings_sw_tmp.StepsPerUnit == (double)AttConstants.ATT_CONSTANTS.StepsPerUnit_STANDA_PowerXp)
+            else if (this.settings_sw_tmp.StepsPerUnit == AttConstants.ATT_CONSTANTS.StepsPerUnit_STANDA_PowerXp)
             {
                 // For this rotator the aperture choice is fixed, so the whole step 2 group is
                 // disabled.
@@ -113,7 +113,7 @@ namespace WattPilot
             toolTip1.SetToolTip(this.b7, toolTipText0);
             toolTip1.SetToolTip(this.b8, toolTipText0);
 
-            // Will get updated values when user clicks on StepPosition or DriveToZero buttons
+            // Updated from here on by the parent's OnCoordinateRefreshed event
             this.currentStepPosition = this.formParent.controller.settings_Hw.Position;
             this.formParent.OnCoordinateRefreshed += new FormWp.CoordinateRefreshedEventHandler(updateCoordText);
         }
@@ -196,7 +196,7 @@ namespace WattPilot
                 {
                     Thread.Sleep(39);
                     // get status
-                    if ((byte)this.formParent.controller.settings_Hw.RunState == (byte)UscController.RUN_STATES.STOP)
+                    if (this.formParent.controller.settings_Hw.RunState == UscController.RUN_STATES.STOP)
                     {
                         switch (this.formParent.u8GoHomeStatus)
                         {
@@ -469,7 +469,7 @@ namespace WattPilot
 
             // A minimum power at the current angle maps to an offset of 45 minus that angle. With
             // angleHw 12.5, the offset is 32.5 degrees.
-            dBackup_Offset = 45 - this.formParent.angleHw;
+            dBackup_Offset = FormWp.CONST_DEGREES_AT_HIGHEST_ATTENUATION - this.formParent.angleHw;
             this.textBoxAngularOffset.Text = Math.Round(this.dBackup_Offset, CONST_DECIMAL_PLACES).ToString();
         }
 
@@ -483,7 +483,7 @@ namespace WattPilot
 
             // A maximum power maps the current angle to zero. With angleHw 3.2, the offset is -3.2
             // degrees.
-            dBackup_Offset = 0 - this.formParent.angleHw;
+            dBackup_Offset = FormWp.CONST_DEGREES_AT_LOWEST_ATTENUATION - this.formParent.angleHw;
             this.textBoxAngularOffset.Text = Math.Round(this.dBackup_Offset, CONST_DECIMAL_PLACES).ToString();
         }
 
@@ -607,8 +607,7 @@ namespace WattPilot
             // This assignment stays even if the dialog is later cancelled.
             this.formParent.settings_Sw.OffsetHighestAttenuation = this.dBackup_Offset;
             // Ratio 1 is used for maximum power; the minimum button uses 0.
-            int stepPos = this.formParent.GetStepPositionFromRatio(1, true);
-		    this.formParent.controller.MoveXAbs(stepPos);
+		    this.formParent.controller.MoveXAbs(this.formParent.GetStepPositionFromRatio(1, true));
             new Thread(this.loopMoveAsync) { Name = "MoveAsync Thread" }.Start();
         }
 
@@ -624,7 +623,7 @@ namespace WattPilot
                 {
                     Thread.Sleep(39);
                     // get status
-                    if ((byte)this.formParent.controller.settings_Hw.RunState == (byte)UscController.RUN_STATES.STOP)
+                    if (this.formParent.controller.settings_Hw.RunState == UscController.RUN_STATES.STOP)
                     {
                         this.Invoke(new EventHandler(delegate
                         {
@@ -672,8 +671,7 @@ namespace WattPilot
             this.btnDriveToMinPower.Enabled = true;
 
             this.formParent.settings_Sw.OffsetHighestAttenuation = this.dBackup_Offset;
-            int stepPos = this.formParent.GetStepPositionFromRatio(0, true);
-            this.formParent.controller.MoveXAbs(stepPos);
+            this.formParent.controller.MoveXAbs(this.formParent.GetStepPositionFromRatio(0, true));
             new Thread(this.loopMoveAsync) { Name = "MoveAsync Thread" }.Start();
         }
     }

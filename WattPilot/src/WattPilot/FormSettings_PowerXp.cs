@@ -216,7 +216,7 @@ namespace WattPilot
 		{
 			// This is the inverse of Resolution2SelectedIndex. For example, index 2 (1/4) gives
 			// mode 3.
-			return (int) ( comboBox_Resolution.SelectedIndex + 1 );
+			return comboBox_Resolution.SelectedIndex + 1;
 		}
 
 		private int Resolution2SelectedIndex(uint engineSettings_t_microstepMode)

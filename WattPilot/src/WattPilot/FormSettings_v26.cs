@@ -61,7 +61,7 @@ namespace WattPilot
             // The limits shown are the frequencies of speed 1 and speed 64000, the same range the
             // Leave handlers enforce.
             labelText_FreqLimits.Text = "(" + controller.GetFrequencyFromSpeed(1).ToString("#.#") + ".." + controller.GetFrequencyFromSpeed(64000).ToString("#.#") + "Hz)";
-            labelText_SpeedLimits.Text = "(" + ((UInt16)1).ToString() + " .. " + ((UInt16)64000).ToString() + ")";                                   
+            labelText_SpeedLimits.Text = "(" + 1.ToString() + " .. " + 64000.ToString() + ")";                                   
         }
 
         /// <summary>
@@ -266,13 +266,13 @@ namespace WattPilot
             // Store the backup and set the slider in one step. Then call the scroll handler to
             // refresh the label. The tick it starts sends nothing, because slider and backup
             // already agree.
-            trackBar_Wm.Value = (int)(b_Backup_wm = u.pwm_motion);
+            trackBar_Wm.Value = b_Backup_wm = u.pwm_motion;
             trackBarWm_Scroll(this, new EventArgs());
 
-            trackBar_Ws.Value = (int)(b_Backup_ws = u.pwm_standby);
+            trackBar_Ws.Value = b_Backup_ws = u.pwm_standby;
             trackBar_Ws_Scroll(this, new EventArgs());
 
-            trackBarTTL.Value = (int)(b_Backup_wt = u.pwm_ttl);
+            trackBarTTL.Value = b_Backup_wt = u.pwm_ttl;
             trackBarTTL_Scroll(this, new EventArgs());
 
             maskedTextBoxPassword.Enabled = true;
@@ -336,8 +336,6 @@ namespace WattPilot
                 return;
             UInt16 newValue = (UInt16)(numeric_Speed.Value);
 
-            double newFreq = controller.GetFrequencyFromSpeed(newValue);
-            
             // Nothing is sent when the value matches the last one written. This keeps the deferred
             // call and the real Leave from writing twice.
             if (newValue == u16_Backup_Speed)
@@ -358,7 +356,7 @@ namespace WattPilot
                 bDoNotRunHandler = true;
                 numeric_Speed.Value = u16_Backup_Speed;
                 bDoNotRunHandler = false;
-                MessageBox.Show("Speed must be in range "+((UInt16)(1)).ToString()+" .. "+((UInt16)(64000)).ToString()+".");
+                MessageBox.Show("Speed must be in range "+1.ToString()+" .. "+64000.ToString()+".");
             }
         }
 
@@ -393,7 +391,6 @@ namespace WattPilot
 
         private int Resolution2SelectedIndex(STEPPER_COMMON.RESOLUTIONS r)
         {
-            int indx = 1;
             switch (r)
             {
                 case STEPPER_COMMON.RESOLUTIONS.FULL:
@@ -412,7 +409,7 @@ namespace WattPilot
                     return 4;
 
                 default :
-                    return indx;
+                    return 1;
             }
         }
 
@@ -527,13 +524,13 @@ namespace WattPilot
         {
             if (bDoNotRunHandler)
                 return;
-            this.BeginInvoke(new MethodInvoker(ms_shooter_freq));
+            this.BeginInvoke(new MethodInvoker(deferredFrequencyLeave));
         }
-        void ms_shooter_freq()
+        void deferredFrequencyLeave()
         {
             this.numeric_Frequency_Leave(this, new EventArgs());
         }
-        void ms_shooter_speed()
+        void deferredSpeedLeave()
         {
             this.numericSpeed_Leave(this, new EventArgs());
         }
@@ -545,7 +542,7 @@ namespace WattPilot
         {
             if (bDoNotRunHandler)
                 return;
-            this.BeginInvoke(new MethodInvoker(ms_shooter_speed));
+            this.BeginInvoke(new MethodInvoker(deferredSpeedLeave));
         }
 
         private void checkBox_En_CheckedChanged(object sender, EventArgs e)

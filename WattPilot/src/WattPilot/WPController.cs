@@ -330,33 +330,33 @@ namespace WattPilot
                             main.edges_settings.BorderFlags = 0;
                             isEdgeSettingsToBeUpdated = true;
                         }
-                        int tempUstepLeft, tempUstepRight;
-                        int tempUStepLeftl = 0, tempUStepRightl = 0;
+                        int leftBorder, rightBorder;
+                        int uLeftBorder = 0, uRightBorder = 0;
 
                         // Each limit is converted into the value pair stored in
                         // LeftBorder/uLeftBorder and RightBorder/uRightBorder.
-                        cStanda.getuStepsFromSteps(limitLow, out tempUstepLeft, out tempUStepLeftl);
-                        cStanda.getuStepsFromSteps(limitHigh, out tempUstepRight, out tempUStepRightl);
+                        cStanda.getuStepsFromSteps(limitLow, out leftBorder, out uLeftBorder);
+                        cStanda.getuStepsFromSteps(limitHigh, out rightBorder, out uRightBorder);
 
-                        if (main.edges_settings.LeftBorder != tempUstepLeft)
+                        if (main.edges_settings.LeftBorder != leftBorder)
                         {
                             isEdgeSettingsToBeUpdated = true;
-                            main.edges_settings.LeftBorder = tempUstepLeft;
+                            main.edges_settings.LeftBorder = leftBorder;
                         }
-                        if (main.edges_settings.RightBorder != tempUstepRight)
+                        if (main.edges_settings.RightBorder != rightBorder)
                         {
                             isEdgeSettingsToBeUpdated = true;
-                            main.edges_settings.RightBorder = tempUstepRight;
+                            main.edges_settings.RightBorder = rightBorder;
                         }
-                        if (main.edges_settings.uLeftBorder != tempUStepLeftl)
+                        if (main.edges_settings.uLeftBorder != uLeftBorder)
                         {
                             isEdgeSettingsToBeUpdated = true;
-                            main.edges_settings.uLeftBorder = tempUStepLeftl;
+                            main.edges_settings.uLeftBorder = uLeftBorder;
                         }
-                        if (main.edges_settings.uRightBorder != tempUStepRightl)
+                        if (main.edges_settings.uRightBorder != uRightBorder)
                         {
                             isEdgeSettingsToBeUpdated = true;
-                            main.edges_settings.uRightBorder = tempUStepRightl;
+                            main.edges_settings.uRightBorder = uRightBorder;
                         }
 
                         // All edge changes go out in one write, and nothing is sent when the
