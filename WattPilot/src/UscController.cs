@@ -630,8 +630,7 @@ public class UscController
 
             Thread.Sleep(10);
 
-            byte val = Convert.ToByte(resp);
-            settings_Hw.FirmwareVersion = val;
+            settings_Hw.FirmwareVersion = Convert.ToByte(resp);
 
             return true;
         }
@@ -759,8 +758,8 @@ public class UscController
             sp.ReadTimeout = SpReadTimeout_long;
             AttDeviceStatus status = ParseCoordinatesAndRunningStatus(ExecuteCmd("o\r", CMD_TYPES.WaitForResponse));
 
-            bool err = true;
-            while (status.isRunning && err == true && allowLockingMove)
+            bool keepPolling = true;
+            while (status.isRunning && keepPolling == true && allowLockingMove)
             {
                 Thread.Sleep(401);
                 sp.ReadTimeout = SpReadTimeout_fast;
@@ -770,7 +769,7 @@ public class UscController
                 }
                 catch
                 {
-                    err = false;
+                    keepPolling = false;
                     throw new Exception("No response while moving Absolute");
                 }
             }
@@ -803,9 +802,9 @@ public class UscController
             status.isRunning = true;
             status.StepPosition = 0;
             int cnt = 0;
-            bool err = true;
+            bool keepPolling = true;
 
-            while (status.isRunning && err == true && allowLockingMove)
+            while (status.isRunning && keepPolling == true && allowLockingMove)
             {
                 sp.ReadTimeout = SpReadTimeout_fast;
 
@@ -825,7 +824,7 @@ public class UscController
                 }
 
                 if (cnt > 2)
-                    err = false;
+                    keepPolling = false;
             }
         }
     }
@@ -837,11 +836,9 @@ public class UscController
     public bool DownloadSettings_pc_UscParameters_Main()
     {
 
-        UscParameters_Main parameters = new UscParameters_Main();      
         try
         {
-            parameters = ParseParameters(ExecuteCmd("pc\r", CMD_TYPES.WaitForResponse));
-            settings_Hw.mainSett = parameters;
+            settings_Hw.mainSett = ParseParameters(ExecuteCmd("pc\r", CMD_TYPES.WaitForResponse));
 
             return true;
         }
@@ -1026,7 +1023,7 @@ public class UscController
         ExecuteCmd("stop\r", CMD_TYPES.DoNotWaitResponse);
     }
 
-    //Stop and wait
+    //Wait till stopped
     public void WaitTillStops()
     {
         AttDeviceStatus status = new AttDeviceStatus();
@@ -1038,8 +1035,8 @@ public class UscController
             status.isRunning = true;
 
             string st;
-            bool err = true;
-            while (status.isRunning && err == true && allowLockingMove)
+            bool keepPolling = true;
+            while (status.isRunning && keepPolling == true && allowLockingMove)
             {
                 Thread.Sleep(204);
                 sp.ReadTimeout = SpReadTimeout_fast;
@@ -1049,7 +1046,7 @@ public class UscController
                 }
                 catch
                 {
-                    err = false;
+                    keepPolling = false;
                     throw new Exception("Error: No response while waiting stop");
                 }
 
@@ -1127,7 +1124,7 @@ public class UscController
     // return false, indicating reset failure => should be retried.
     public bool ResetDevice(bool waitForRespond)
     {
-        int cnt = SpReadTimeout_long;
+        int attemptsLeft = 1000;
 
         ExecuteCmd("j\r", CMD_TYPES.DoNotWaitResponse);
         if (waitForRespond)
@@ -1144,8 +1141,8 @@ public class UscController
                     {
                         if (DownloadSettings_pc_UscParameters_Main() == false)
                         {
-                            cnt--;
-                            if (cnt == 0)
+                            attemptsLeft--;
+                            if (attemptsLeft == 0)
                                 return false;
                             continue;
                         }
@@ -1437,11 +1434,10 @@ public class UscController
     //n
     public bool Download_n_Name()
     {
-        string resp1 = "";
-        resp1 = ExecuteCmd("n\r", CMD_TYPES.WaitForResponse);
+        string resp1 = ExecuteCmd("n\r", CMD_TYPES.WaitForResponse);
 
-        if (resp1.Length > CONST_SLEEP_AFTER_MOVE_WP)
-            resp1 = resp1.Remove(CONST_SLEEP_AFTER_MOVE_WP);
+        if (resp1.Length > 20)
+            resp1 = resp1.Remove(20);
 
         resp1 = resp1.TrimEnd(new char[] { ' ' });
 
@@ -1484,8 +1480,7 @@ public class UscController
     {
         if (!isMoTex && hardwareVersion != STEPPER_COMMON.HARDWARE_VERSIONS.v26) return false;
 
-        string resp1 = "";
-        resp1 = ExecuteCmd("pw\r", CMD_TYPES.WaitForResponse);
+        string resp1 = ExecuteCmd("pw\r", CMD_TYPES.WaitForResponse);
 
         if (resp1.Length > 16)
             resp1 = resp1.Remove(16);
@@ -1561,7 +1556,7 @@ public class UscController
                 pwm = (255d * Current_0mA_2000mA * 8 * 0.25d) / 3.75d;
         }
 
-        // round up pwm to interger
+        // round pwm to the nearest integer
         int Pwm = (int)Math.Round(pwm, 0);
         // limit the value between 0 and 255
         if (Pwm > 255)
@@ -1819,21 +1814,21 @@ public class UscController
 
     public AttDeviceStatus ParseCoordinatesAndRunningStatus(string response)
     {
-        AttDeviceStatus temp = new AttDeviceStatus();
-        temp.isRunning = false;
+        AttDeviceStatus status = new AttDeviceStatus();
+        status.isRunning = false;
         if (response.Contains(";"))
         {
             string[] tokens = response.Split(';');
 
             int runstate = Convert.ToInt16(tokens[0]);
-            if (runstate != 0) temp.isRunning = true;
-            else temp.isRunning = false;
+            if (runstate != 0) status.isRunning = true;
+            else status.isRunning = false;
 
 
-            temp.StepPosition = Convert.ToInt32(tokens[1]);
+            status.StepPosition = Convert.ToInt32(tokens[1]);
         }
         else throw new Exception("Error while parsing coordinates: " + response);
-        return temp;
+        return status;
     }
 
     #endregion

@@ -41,11 +41,9 @@ namespace D_FUNCTIONS
 
             int startIndex = sourceString.StartsWith(stringToRemove) ? 0 : -1;
 
-            string targetString = (startIndex < 0)
+            return (startIndex < 0)
             ? sourceString
             : sourceString.Remove(startIndex, stringToRemove.Length);
-
-            return targetString;
         }
 
 

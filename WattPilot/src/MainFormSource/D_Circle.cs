@@ -14,11 +14,11 @@ namespace MainFormSource
         private Panel panelCircle;
         private Label labelAngle;
 
-        public void setDegree(double degreeb)
+        public void setDegree(double degree)
         {
             // Refresh repaints at once, so the needle follows each new angle without waiting for
             // the message queue.
-            degreeGlobal = degreeb;
+            degreeGlobal = degree;
             panelCircle.Refresh();
         }
         public void circleRefresh()

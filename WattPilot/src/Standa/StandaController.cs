@@ -169,12 +169,12 @@ namespace Standa
 
         public bool DownloadSettings_pc_UscParameters_Main()
         {
-            ximc.Result _result = ximc.API.get_engine_settings(device, out var getEngineSettings);
+            ximc.Result _result = ximc.API.get_engine_settings(device, out var engineSettings);
             // MicrostepMode counts from 1, and each step up doubles the microsteps per full step:
             // mode 1 gives 1 << 0 = 1 and mode 5 gives 1 << 4 = 16. Resolution is assigned only
             // when the read succeeded.
             if (_result == ximc.Result.Ok)
-                settings_Hw.Resolution = (RESOLUTIONS)(1 << ((int)getEngineSettings.MicrostepMode - 1));
+                settings_Hw.Resolution = (RESOLUTIONS)(1 << ((int)engineSettings.MicrostepMode - 1));
 
             if (_result == ximc.Result.Ok)
                 return true;
@@ -214,8 +214,8 @@ namespace Standa
             settings_Hw.settingsStanda.pid_settings         = getSettings_Pid();
             settings_Hw.settingsStanda.power_settings       = getSettings_Power();
             settings_Hw.settingsStanda.secure_settings      = getSettings_Secure();
-            settings_Hw.settingsStanda.sync_in_settings     = getSettings_SincIn();
-            settings_Hw.settingsStanda.sync_out_settings    = getSettings_SincOut();
+            settings_Hw.settingsStanda.sync_in_settings     = getSettings_SyncIn();
+            settings_Hw.settingsStanda.sync_out_settings    = getSettings_SyncOut();
             settings_Hw.settingsStanda.uart_settings        = getSettings_Uart();
             
         }
@@ -252,8 +252,7 @@ namespace Standa
         {
             // This is the inverse of getuStepsFromSteps: with Resolution 16, steps 2 and uSteps 3
             // give 2 * 16 + 3 = 35 microsteps.
-            int answer = steps * (int)settings_Hw.Resolution + uSteps;
-            return answer;
+            return steps * (int)settings_Hw.Resolution + uSteps;
         }
 
         public bool Download_O_Status()
@@ -538,7 +537,7 @@ namespace Standa
             if (device == -1) { return; }
             ximc.API.set_secure_settings(device, ref c);
         }
-        public ximc.sync_in_settings_t getSettings_SincIn()
+        public ximc.sync_in_settings_t getSettings_SyncIn()
         {
             ximc.sync_in_settings_t c = new ximc.sync_in_settings_t();
             if (device != -1)
@@ -551,7 +550,7 @@ namespace Standa
             if (device == -1) { return; }
             ximc.API.set_sync_in_settings(device, ref c);
         }
-        public ximc.sync_out_settings_t getSettings_SincOut()
+        public ximc.sync_out_settings_t getSettings_SyncOut()
         {
             ximc.sync_out_settings_t c = new ximc.sync_out_settings_t();
             if (device != -1)
@@ -759,12 +758,12 @@ namespace Standa
             /// </summary>
             public bool Continue()
             {
-                bool temp;
+                bool initialized;
                 lock (locker)
                 {
-                    temp = isInitialized;
+                    initialized = isInitialized;
                 }
-                if (temp)
+                if (initialized)
                 {
                     lock (locker)
                     {
@@ -772,7 +771,7 @@ namespace Standa
                         timerJog.Enabled = true;
                     }
                 }
-                return temp;
+                return initialized;
             }
 
             public void setParamsJogTo(int AbsPos)

@@ -200,14 +200,14 @@ namespace UsbConnectivityChecker
                     // CON = 10-C4... how does this work with PowerXp and Standa...???
 
                     UInt32 parentHandle;
-                    string g = null;
+                    string friendlyName = null;
                     int hr = 0;
 
                     // Devices without a friendly name are skipped. portName is taken from the text
                     // in parentheses of this name.
-                    g = SetupAPI.SetupDiGetDeviceRegistryProperty(deviceInfoSet, ref devInfoData, (UInt32)SetupAPI.SPDRP_FRIENDLYNAME);
+                    friendlyName = SetupAPI.SetupDiGetDeviceRegistryProperty(deviceInfoSet, ref devInfoData, SetupAPI.SPDRP_FRIENDLYNAME);
 
-                    if (g != null)
+                    if (friendlyName != null)
                     {
                         //-----------------------------------------------------
                         //dynamically find out the serial number of the controller...
@@ -274,7 +274,7 @@ namespace UsbConnectivityChecker
                         if (searchSilabs && DeviceID.StartsWith(SILABS_TAG))
                         {
                                 sn = D_STRINGS.TrimStart(DeviceID, SILABS_TAG);
-                                portName = D_STRINGS.ParseStringFromParentheses(g);
+                                portName = D_STRINGS.ParseStringFromParentheses(friendlyName);
                         }
 
                         if (searchStanda && 
@@ -284,7 +284,7 @@ namespace UsbConnectivityChecker
                                 // The trailing backslash is added here so that only the instance
                                 // part of the parent ID remains as the serial.
                                 sn = D_STRINGS.TrimStart(ParentID, STANDA_TAG + "\\");
-                                portName = D_STRINGS.ParseStringFromParentheses(g);
+                                portName = D_STRINGS.ParseStringFromParentheses(friendlyName);
                                 standaFound = true;
                         }
 
@@ -680,9 +680,9 @@ namespace UsbConnectivityChecker
                     if (_rx.Match(s).Success)
                     {
                         RegistryKey rk4 = rk3.OpenSubKey(s);
-                        foreach (String s211 in rk4.GetSubKeyNames())
+                        foreach (String instanceKeyName in rk4.GetSubKeyNames())
                         {
-                            RegistryKey rk5 = rk4.OpenSubKey(s211);
+                            RegistryKey rk5 = rk4.OpenSubKey(instanceKeyName);
                             RegistryKey rk6 = rk5.OpenSubKey("Device Parameters");
                             comports.Add((string)rk6.GetValue("PortName"));
                         }
