@@ -9,7 +9,7 @@
  * Friendly name "<description> (COM<n>)". Each such device hangs below one USB root hub node,
  * which has no parent. Error codes go to errno as the Windows codes (GetLastWin32Error).
  *
- * Build: gcc -shared -fPIC -O2 -Wall -o <exe folder>/libsetupapi.so stubs/setupapi.c
+ * Built by WattPilot/WattPilot.csproj off Windows (gcc -shared -fPIC -O2) and copied beside WattPilot.exe.
  */
 #include <ctype.h>
 #include <dirent.h>

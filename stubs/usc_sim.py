@@ -49,7 +49,7 @@ def to_flag(s):
 
 class Sim:
     def __init__(self, serial, port, fw, res, devdir):
-        self.devdir, self.port = devdir, port
+        self.port = port
         self.link = os.path.join(devdir, port)
         self.state_path = self.link + '.state'
         self.usbid_path = self.link + '.usbid'
@@ -65,7 +65,7 @@ class Sim:
         self.moving = None                   # None, 'move', 'jog' or 'home'
         self.homed = False
         self.saved_position = None
-        self.mode = 'usb'                    # command mode; other modes may be added to MODES
+        self.mode = 'usb'                    # 'usb' (command protocol) or 'boot' (bootloader); see MODES
         self.flash = bytearray(b'\xff' * FLASH_SIZE)
         self.eeprom = bytearray(b'\xff' * 512)
         self.addr = 0                        # bootloader address (words for flash)

@@ -1,4 +1,4 @@
-// W2: the control window (FormWp) as the selector opens it, against the simulated controller.
+// The control window (FormWp) as the selector opens it, against the simulated controller.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -22,7 +22,7 @@ public class ControlWindowTests
         return wp;
     }
 
-    static T F<T>(FormWp wp, string name) { return Gui.Field<T>(wp, name); }
+    static T Field<T>(FormWp wp, string name) { return Gui.Field<T>(wp, name); }
 
     /// <summary>The step position for a percentage on this simulator.</summary>
     static int Steps(Simulator sim, double percent, double offset = 0)
@@ -64,18 +64,18 @@ public class ControlWindowTests
                 Assert.Contains(Gui.Seen, m => m.StartsWith("Initial startup|"));
                 Assert.True(File.Exists(Path.Combine(Gui.SettingsDir, "5ATT0201.xml")));
 
-                Gui.Enter(F<TextBox>(wp, "textBox_SetRatio"), "50");
-                F<Button>(wp, "btn_Go").PerformClick();
+                Gui.Enter(Field<TextBox>(wp, "textBox_SetRatio"), "50");
+                Field<Button>(wp, "btn_Go").PerformClick();
                 Assert.True(Arrived(sim, Steps(sim, 50)), sim.Get("position"));
-                Assert.True(Gui.WaitUntil(() => F<Label>(wp, "label_Big_Percent").Text == "50.0"), F<Label>(wp, "label_Big_Percent").Text);
+                Assert.True(Gui.WaitUntil(() => Field<Label>(wp, "label_Big_Percent").Text == "50.0"), Field<Label>(wp, "label_Big_Percent").Text);
 
-                Gui.Enter(F<TextBox>(wp, "textBox_SetRatio"), "100");
+                Gui.Enter(Field<TextBox>(wp, "textBox_SetRatio"), "100");
                 Assert.True(sim.WaitFor(s => s.Get("moving") == "move", 3000));
-                F<Button>(wp, "btn_Stop").PerformClick();
+                Field<Button>(wp, "btn_Stop").PerformClick();
                 Assert.True(sim.WaitFor(s => s.GetInt("run_state") == 0, 3000));
                 Assert.NotEqual(0, sim.GetInt("position"));
 
-                Gui.Enter(F<TextBox>(wp, "textBox_SetRatio"), "0");
+                Gui.Enter(Field<TextBox>(wp, "textBox_SetRatio"), "0");
                 Assert.True(sim.WaitFor(s => s.Get("moving") == "move", 3000));
                 var selector = Application.OpenForms.OfType<FormDeviceSelector.FormDeviceSelector>().Single();
                 wp.Close();
@@ -97,11 +97,11 @@ public class ControlWindowTests
             {
                 FormWp wp = Open();
                 Assert.DoesNotContain(Gui.Seen, m => m.StartsWith("Initial startup|"));
-                Assert.Equal("50.50", F<Button>(wp, "btnP1").Text);                  // preset 0.2525 of 200 mW
-                Gui.Enter(F<TextBox>(wp, "textBox_SetPower"), "100");
+                Assert.Equal("50.50", Field<Button>(wp, "btnP1").Text);                  // preset 0.2525 of 200 mW
+                Gui.Enter(Field<TextBox>(wp, "textBox_SetPower"), "100");
                 Assert.True(Arrived(sim, Steps(sim, 50, 2)), sim.Get("position"));   // 100 of 0..200 mW
-                Assert.True(Gui.WaitUntil(() => F<Label>(wp, "label_Big_mW").Text == "99.97"), F<Label>(wp, "label_Big_mW").Text);
-                Assert.Equal("50.0", F<Label>(wp, "label_Big_Percent").Text);
+                Assert.True(Gui.WaitUntil(() => Field<Label>(wp, "label_Big_mW").Text == "99.97"), Field<Label>(wp, "label_Big_mW").Text);
+                Assert.Equal("50.0", Field<Label>(wp, "label_Big_Percent").Text);
             });
         }
     }
@@ -115,7 +115,7 @@ public class ControlWindowTests
             Gui.Run(sim.DeviceDir, () =>
             {
                 FormWp wp = Open();
-                Button p1 = F<Button>(wp, "btnP1");
+                Button p1 = Field<Button>(wp, "btnP1");
                 Gui.Raise(p1, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 Assert.True(Arrived(sim, Steps(sim, 25.25)), sim.Get("position"));
 
@@ -140,19 +140,19 @@ public class ControlWindowTests
             Gui.Run(sim.DeviceDir, () =>
             {
                 FormWp wp = Open();
-                var bars = F<D_TRACKBARS.D_ExtendedTrackbars>(wp, "ExtendedTrackbars_ZoomControl");
+                var bars = Field<D_TRACKBARS.D_ExtendedTrackbars>(wp, "ExtendedTrackbars_ZoomControl");
                 TrackBar lower = Gui.Field<TrackBar>(bars, "trackBar_Lower");
                 lower.Value = 200;                                  // 0.25 % per tick
                 Gui.Raise(lower, "OnScroll", EventArgs.Empty);
                 Gui.Raise(lower, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 Assert.True(Arrived(sim, Steps(sim, 50)), sim.Get("position"));
-                Assert.Equal("50.00", F<TextBox>(wp, "textBox_SetRatio").Text);
+                Assert.Equal("50.00", Field<TextBox>(wp, "textBox_SetRatio").Text);
 
                 Gui.Raise(wp, "OnKeyDown", new KeyEventArgs(Keys.Left));
                 Gui.Raise(wp, "OnKeyDown", new KeyEventArgs(Keys.Left));
                 Gui.Raise(lower, "OnKeyUp", new KeyEventArgs(Keys.Left));
                 Assert.True(Arrived(sim, Steps(sim, 49.5)), sim.Get("position"));
-                Assert.Equal("49.50", F<TextBox>(wp, "textBox_SetRatio").Text);
+                Assert.Equal("49.50", Field<TextBox>(wp, "textBox_SetRatio").Text);
             });
         }
     }
@@ -166,7 +166,7 @@ public class ControlWindowTests
             Gui.Run(sim.DeviceDir, () =>
             {
                 FormWp wp = Open();
-                Button home = F<Button>(wp, "btnHomeMotex");
+                Button home = Field<Button>(wp, "btnHomeMotex");
                 home.PerformClick();
                 Assert.Equal("Cancel", home.Text);
                 Assert.True(Gui.WaitUntil(() => home.Text == "Home"), home.Text);
@@ -195,7 +195,7 @@ public class ControlWindowTests
             {
                 FormWp wp = Open();
                 var left = new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0);
-                Button back = F<Button>(wp, "btnBackwards"), fwd = F<Button>(wp, "btnForward");
+                Button back = Field<Button>(wp, "btnBackwards"), fwd = Field<Button>(wp, "btnForward");
                 Assert.True(back.Visible && fwd.Visible);
                 Gui.Raise(back, "OnMouseDown", left);                    // << towards 0 %: 45 deg
                 Assert.True(sim.WaitFor(s => s.Get("moving") == "jog" && s.GetInt("target") == Steps(sim, 0), 3000), sim.Get("target"));
@@ -227,7 +227,7 @@ public class ControlWindowTests
                 Form selector = Application.OpenForms.OfType<FormDeviceSelector.FormDeviceSelector>().Single();
                 selector.Close();                                    // hides while a control window is open
                 Assert.False(selector.Visible);
-                F<ToolStripMenuItem>(wp, "showDeviceSelectorToolStripMenuItem").PerformClick();
+                Field<ToolStripMenuItem>(wp, "showDeviceSelectorToolStripMenuItem").PerformClick();
                 Assert.True(Gui.WaitUntil(() => selector.Visible));
             });
         }

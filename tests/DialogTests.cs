@@ -1,4 +1,4 @@
-// W3-W6: the control window's dialogs, opened from its menus against the simulated controller.
+// The control window's dialogs, opened from its menus against the simulated controller.
 using System;
 using System.IO;
 using System.Linq;
@@ -60,7 +60,7 @@ public class DialogTests
     }
 
     [Fact]
-    public void W3_calibration_ok_saves_the_offset_found_with_the_step_buttons()
+    public void Calibration_ok_saves_the_offset_found_with_the_step_buttons()
     {
         double angle = 1000 / (AttConstants.ATT_CONSTANTS.StepsPerUnit_USC_Default * 2);   // resolution 2
         WithWindow("5ATT0301", (sim, w) =>
@@ -80,7 +80,7 @@ public class DialogTests
     }
 
     [Fact]
-    public void W3_calibration_cancel_restores_and_offers_homing()
+    public void Calibration_cancel_restores_and_offers_homing()
     {
         WithWindow("5ATT0302", (sim, w) =>
         {
@@ -100,7 +100,7 @@ public class DialogTests
     }
 
     [Fact]
-    public void W4_preferences_ok_saves()
+    public void Preferences_ok_saves()
     {
         WithWindow("5ATT0303", (sim, w) =>
         {
@@ -123,7 +123,7 @@ public class DialogTests
     }
 
     [Fact]
-    public void W5_save_and_load_calibration_round_trip_and_invalid_file_refused()
+    public void Save_and_load_calibration_round_trip_and_invalid_file_refused()
     {
         WithWindow("5ATT0304", (sim, w) =>
         {
@@ -171,7 +171,7 @@ public class DialogTests
     }
 
     [Fact]
-    public void W3_big_aperture_is_refused_away_from_the_home_position()
+    public void Big_aperture_is_refused_away_from_the_home_position()
     {
         WithWindow("5ATT0307", (sim, w) =>
         {
@@ -192,7 +192,7 @@ public class DialogTests
     }
 
     [Fact]
-    public void W4_turning_continuous_rotation_off_offers_homing()
+    public void Turning_continuous_rotation_off_offers_homing()
     {
         WithWindow("5ATT0308", (sim, w) =>
         {
@@ -213,7 +213,7 @@ public class DialogTests
     }
 
     [Fact]
-    public void W6_rename_reaches_the_controller_the_title_and_the_selector()
+    public void Rename_reaches_the_controller_the_title_and_the_selector()
     {
         WithWindow("5ATT0305", (sim, w) =>
         {

@@ -1,4 +1,4 @@
-// W8: the firmware upgrade (FormFwUpgrade + FirmwareUpgrader) against the simulator's bootloader.
+// The firmware upgrade (FormFwUpgrade + FirmwareUpgrader) against the simulator's bootloader.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// W7 motor settings (menu, FormSettings_v26, connect-time prompt) and W9 debug tools (info panel,
+// Motor settings (menu, FormSettings_v26, connect-time prompt) and debug tools (info panel,
 // script test), from the control window the selector opens, against the simulated controller.
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,6 @@
-// The rules W2-W4 rest on, through a FormWp opened on a simulated controller: ratio/angle/step/power
-// conversions, loading the settings file, the power box's one-step correction, the preset dialog.
+// The rules the control window and its dialogs rest on, through a FormWp opened on a simulated
+// controller: ratio/angle/step/power conversions, loading the settings file, the power box's
+// one-step correction, the preset dialog.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// W1: the device selector as Program.Main creates it, against simulated controllers.
+// The device selector as Program.Main creates it, against simulated controllers.
 using System;
 using System.IO;
 using System.Threading;

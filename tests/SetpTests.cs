@@ -41,7 +41,7 @@ public class SetpTests
 
     /// <summary>round((angle(percent) - offset) * 43.33.. * resolution), the cos^2 law.</summary>
     [Fact]
-    public void S1_SetsPowerFromArguments()
+    public void SetsPowerFromArguments()
     {
         using (var sim = new Simulator())
         {
@@ -54,7 +54,7 @@ public class SetpTests
     }
 
     [Fact]
-    public void S1_HomesFirstWithHome()
+    public void HomesFirstWithHome()
     {
         using (var sim = new Simulator())
         {
@@ -70,7 +70,7 @@ public class SetpTests
     }
 
     [Fact]
-    public void S1_NoStopLeavesMovingMotor()
+    public void NoStopLeavesMovingMotor()
     {
         using (var sim = new Simulator())
         {
@@ -84,7 +84,7 @@ public class SetpTests
     }
 
     [Fact]
-    public void S1_NoWaitReturnsWhileMoving()
+    public void NoWaitReturnsWhileMoving()
     {
         using (var sim = new Simulator())
         {
@@ -98,7 +98,7 @@ public class SetpTests
     }
 
     [Fact]
-    public void S2_PortOffsetAndFlagsFromIni()
+    public void PortOffsetAndFlagsFromIni()
     {
         string exe = SetpCopy("COM7\n-10.5\n-home\n");
         try
@@ -116,7 +116,7 @@ public class SetpTests
     }
 
     [Fact]
-    public void S3_HelpWithFewerThanTwoArguments()
+    public void HelpWithFewerThanTwoArguments()
     {
         string dir = Simulator.NewTempDir();
         try

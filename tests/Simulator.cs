@@ -110,9 +110,9 @@ public sealed class Simulator : IDisposable
     /// <summary>The repository folder, recorded by Tests.csproj at build time.</summary>
     private static string FindRepoRoot()
     {
-        foreach (var m in typeof(Simulator).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false))
-            if (((System.Reflection.AssemblyMetadataAttribute)m).Key == "RepoRoot")
-                return Path.GetFullPath(((System.Reflection.AssemblyMetadataAttribute)m).Value);
+        foreach (System.Reflection.AssemblyMetadataAttribute m in typeof(Simulator).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false))
+            if (m.Key == "RepoRoot")
+                return Path.GetFullPath(m.Value);
         throw new DirectoryNotFoundException("repository root");
     }
 }
